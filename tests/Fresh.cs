@@ -19,6 +19,7 @@ public abstract class Fresh : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Dir, "data"));
         Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(Dir, "steam"));
         Environment.SetEnvironmentVariable("STEAM_STANDIN_LANGUAGE", null);
+        Valve.Interop.SteamClient.Running = true;
         Restart();
     }
 

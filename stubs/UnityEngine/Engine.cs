@@ -24,6 +24,7 @@ namespace UnityEngine
         {
             objects.Clear();
             coroutines.Clear();
+            Errors.Clear();
             loaded = false;
             Time.Reset();
             Input.Reset();
@@ -82,6 +83,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The components of type T on the active objects, for the start program to read.</summary>
+        public static List<T> FindAll<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (GameObject go in objects)
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (c is T t)
+                            list.Add(t);
+            return list;
+        }
+
         static List<MonoBehaviour> Live()
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
@@ -107,13 +120,25 @@ namespace UnityEngine
             }
             if (m == null)
                 return;
+            Guard(() => m.Invoke(b, null));
+        }
+
+        /// <summary>Exceptions the scripts threw, in order; as Unity does, each was logged and
+        /// the frame went on.</summary>
+        public static readonly List<Exception> Errors = new List<Exception>();
+
+        /// <summary>Runs script code as Unity runs a callback: an exception is logged, not raised.</summary>
+        public static void Guard(Action action)
+        {
             try
             {
-                m.Invoke(b, null);
+                action();
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                Exception inner = e is TargetInvocationException t ? t.InnerException : e;
+                Errors.Add(inner);
+                Console.Error.WriteLine(inner);
             }
         }
 
@@ -139,7 +164,10 @@ namespace UnityEngine
                     due = false;
                 else
                     due = Time.time >= r.resumeAt;
-                if (due && !r.Advance())
+                bool more = true;
+                if (due)
+                    Guard(() => more = r.Advance());
+                if (!more)
                     coroutines.Remove(r);
             }
         }

@@ -53,11 +53,28 @@ namespace UnityEngine
         public string content;
         public int depth;
         public int alpha;
+        public float angle;
 
         public override string ToString()
         {
             string a = alpha < 255 ? " alpha " + alpha : string.Empty;
-            return kind + " " + rect + " \"" + content + "\"" + a;
+            string t = angle != 0 ? " turned " + angle : string.Empty;
+            return kind + " " + rect + " \"" + content + "\"" + a + t;
+        }
+    }
+
+    /// <summary>The GUI's transform; here only a rotation is kept.</summary>
+    public struct Matrix4x4
+    {
+        internal float angle;
+    }
+
+    public static class GUIUtility
+    {
+        /// <summary>Turns what is drawn next by the angle in degrees.</summary>
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
+        {
+            GUI.matrix = new Matrix4x4 { angle = GUI.matrix.angle + angle };
         }
     }
 
@@ -67,6 +84,7 @@ namespace UnityEngine
 
         public static int depth { get; set; }
         public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
@@ -98,7 +116,7 @@ namespace UnityEngine
 
         static void Record(string kind, Rect position, string content)
         {
-            Drawn.Add(new DrawCall { kind = kind, rect = position, content = content, depth = depth, alpha = (int)System.Math.Round(color.a * 255) });
+            Drawn.Add(new DrawCall { kind = kind, rect = position, content = content, depth = depth, alpha = (int)System.Math.Round(color.a * 255), angle = matrix.angle });
         }
 
         internal static void BeginFrame()
@@ -106,6 +124,7 @@ namespace UnityEngine
             Drawn.Clear();
             depth = 0;
             color = Color.white;
+            matrix = new Matrix4x4();
         }
 
         internal static void Reset()

@@ -33,6 +33,9 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>A small all-white texture, for filling rectangles.</summary>
+        public static Texture2D whiteTexture { get; } = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = "white", pixels = new[] { Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white, Color.white } };
+
         internal static Texture2D FromPng(byte[] data)
         {
             Texture2D t = new Texture2D();
@@ -92,6 +95,14 @@ namespace UnityEngine
 
         public void Apply()
         {
+        }
+    }
+
+    public static class ImageConversion
+    {
+        public static byte[] EncodeToJPG(this Texture2D tex)
+        {
+            throw new NotImplementedException("issue 'Room editor'");
         }
     }
 }

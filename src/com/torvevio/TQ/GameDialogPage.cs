@@ -447,7 +447,7 @@ public class GameDialogPage : DialogPage
 		if (_gameManager.IsGameReadyForBonuses())
 		{
 			Field.FieldType bonus = _bonusBar.onKeyClick(keycode);
-			if (bonus != Field.FieldType.FIELD_EMPTY)
+			if (bonus != Field.FieldType.Puste)
 			{
 				_gameManager.onBonusClick(_spritesTemplates, bonus);
 				_gameManager.AdjustBoardDeltas(Screen.width, Screen.height, true);
@@ -516,7 +516,7 @@ public class GameDialogPage : DialogPage
 			if (_gameManager.IsGameReadyForBonuses())
 			{
 				Field.FieldType bonus = _bonusBar.isBonusSelected(x, y);
-				if (bonus != Field.FieldType.FIELD_EMPTY)
+				if (bonus != Field.FieldType.Puste)
 				{
 					_gameManager.onBonusClick(_spritesTemplates, bonus);
 					_gameManager.AdjustBoardDeltas(Screen.width, Screen.height, true);
@@ -526,7 +526,7 @@ public class GameDialogPage : DialogPage
 			}
 			// A finished game turns the next press into game over, but only after the finish
 			// animation ends.
-			if (_gameManager.Status != InternalGameManager.GameStatus.GAMESTATUS_PLAYING && !_gameManager.PlayingFinishAnimation)
+			if (_gameManager.Status != InternalGameManager.gameStatus.Playing && !_gameManager.PlayingFinishAnimation)
 			{
 				GameOver();
 				return false;
@@ -688,11 +688,11 @@ public class GameDialogPage : DialogPage
 				if (_timerTicks % 4 == 0)
 				{
 					// Game over is raised only once the finish animation has ended.
-					if (_gameManager.Status != InternalGameManager.GameStatus.GAMESTATUS_PLAYING && !_gameManager.PlayingFinishAnimation)
+					if (_gameManager.Status != InternalGameManager.gameStatus.Playing && !_gameManager.PlayingFinishAnimation)
 					{
 						GameOver();
 					}
-					if (_gameManager.Status == InternalGameManager.GameStatus.GAMESTATUS_PLAYING)
+					if (_gameManager.Status == InternalGameManager.gameStatus.Playing)
 					{
 						refreshTimeScore();
 					}
@@ -835,7 +835,7 @@ public class GameDialogPage : DialogPage
 		public  void onClick(Sprite aSprite)
 		{
 			// Exit is offered only during play and when no instruction frame is open.
-			if (outerInstance._gameManager.Status == InternalGameManager.GameStatus.GAMESTATUS_PLAYING && (outerInstance._frame == null))
+			if (outerInstance._gameManager.Status == InternalGameManager.gameStatus.Playing && (outerInstance._frame == null))
 			{
 				outerInstance.exitPressed();
 			}
@@ -903,7 +903,7 @@ private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
 		public  void onClick(Sprite aSprite)
 		{
 			// Restart is offered only during play and when no instruction frame is open.
-			if (outerInstance._gameManager.Status == InternalGameManager.GameStatus.GAMESTATUS_PLAYING && (outerInstance._frame == null))
+			if (outerInstance._gameManager.Status == InternalGameManager.gameStatus.Playing && (outerInstance._frame == null))
 			{
 				outerInstance.restartPressed();
 			}

@@ -158,7 +158,7 @@ namespace com.torvevio.TQ
 				globalScaleFactor = 1f * Screen.width / _topSpr.Width;
 				_topSpr.Scale = (int)System.Math.Ceiling(_topSpr.Scale * globalScaleFactor);
 				_topSpr.SetPosition(0, 0);
-				_spritesManager.registerSprite(_topSpr, firstpos: false);
+				_spritesManager.registerSprite(_topSpr, false, false);
 			}
 
 			if (_bottomSpr == null)
@@ -166,7 +166,7 @@ namespace com.torvevio.TQ
 				_bottomSpr = _spritesTemplates.CreateSpriteByTemplateByID("bottomw");
 				_bottomSpr.Scale = (int)System.Math.Ceiling(_topSpr.Scale * globalScaleFactor);
 				_bottomSpr.SetPosition(0, WINDOW_HEIGHT - _bottomSpr.Height);
-				_spritesManager.registerSprite(_bottomSpr, firstpos: false);
+				_spritesManager.registerSprite(_bottomSpr, false, false);
 			}
 
 			if (_licznikSpr == null)
@@ -183,8 +183,8 @@ namespace com.torvevio.TQ
 				_licznikTxtSpr.SetPosition(_licznikSpr.XPos + (int)(_licznikSpr.Width * 0.17), _licznikSpr.YPos + (int)(_licznikSpr.Height * .7));
 				_licznikTxtSpr.setAngle(-3);
 
-				_spritesManager.registerSprite(_licznikSpr, firstpos: false);
-				_spritesManager.registerSprite(_licznikTxtSpr, firstpos: false);
+				_spritesManager.registerSprite(_licznikSpr, false, false);
+				_spritesManager.registerSprite(_licznikTxtSpr, false, false);
 			}
 
 			if (_backButton == null)
@@ -206,8 +206,8 @@ namespace com.torvevio.TQ
 				_spritesManager.unregisterSprite(_backButton);
 				_spritesManager.unregisterSprite(_backTxtButton);
 			}
-			_spritesManager.registerSprite(_backButton, firstpos: false);
-			_spritesManager.registerSprite(_backTxtButton, firstpos: false);
+			_spritesManager.registerSprite(_backButton, false, false);
+			_spritesManager.registerSprite(_backTxtButton, false, false);
 
 			_backButton.Visible = true;
 			_backTxtButton.Visible = true;
@@ -215,7 +215,7 @@ namespace com.torvevio.TQ
 			_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
 			_exitTexture.SetPosition(WINDOW_WIDTH - _exitTexture.Width - 5, 5);
 			_exitTexture.set_onClick(new ClickEventAnonymousInnerClassHelper4(this));
-			_spritesManager.registerSprite(_exitTexture, firstpos: false, foregr: true);
+			_spritesManager.registerSprite(_exitTexture, false, true);
 		}
 
 		private void loadBackground()
@@ -241,7 +241,7 @@ namespace com.torvevio.TQ
 
 			Sprite res = new SpriteNotAnimated(tmpl);
 			_frameSprites.Add(res);
-			_spritesManager.registerSprite(res, firstpos: false);
+			_spritesManager.registerSprite(res, false, false);
 			return res;
 		}
 
@@ -251,7 +251,7 @@ namespace com.torvevio.TQ
 			res.setParams(Color.white, _theFont, (int)(frameHeight * 0.08));
 			res.set_MaxWidth((int)(frameHeight * 0.9));
 			res.set_LineHeight((int)(frameHeight * 0.08));
-			_spritesManager.registerSprite(res, firstpos: false);
+			_spritesManager.registerSprite(res, false, false);
 			res.Text = text;
 
 			_frameSpritesTxt.Add(res);

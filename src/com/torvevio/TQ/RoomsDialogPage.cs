@@ -3,8 +3,6 @@ namespace com.torvevio.TQ
 	using UnityEngine;
 	using System.Collections.Generic;
 	using System.Xml;
-	using GlobalSettings = com.torvevio.gameUtils.GlobalSettings;
-	using MainActivity = com.torvevio.gameUtils.MainActivity;
 
 	using com.torvevio.gameUtils;
     using com.torvevio.TQ.engine;
@@ -392,7 +390,7 @@ namespace com.torvevio.TQ
 			if (_expSprite == null)
 			{
 				_expSpriteTitle = new SpritePathText();
-				_expSpriteTitle.LineHeight = FONT_SIZE + 2;
+				_expSpriteTitle.set_LineHeight(FONT_SIZE + 2);
 				// Experience of 100000 or more uses a smaller font so the longer number fits on
 				// the counter.
 				if (PlayerStats.getObj().PlayersEXP >= 100000)
@@ -488,8 +486,8 @@ namespace com.torvevio.TQ
 		{
 			SpriteText sprite = new SpriteText();
 			sprite.setParams(Color.white, _theFont, FONT_SIZE);
-			sprite.MaxWidth = maxWidth;
-			sprite.LineHeight = FONT_SIZE + 2;
+			sprite.set_MaxWidth(maxWidth);
+			sprite.set_LineHeight(FONT_SIZE + 2);
 			sprite.Text = text;
 			sprite.SetPosition(x, y);
 			_spritesManager.registerSprite(sprite, false, false);
@@ -580,8 +578,8 @@ namespace com.torvevio.TQ
                 SpriteText txt;
                 txt = new SpriteText();
                 txt.setParams(Color.white, _theFont, (int)(frameSpr.Height * 0.09));
-                txt.MaxWidth = (int)(frameSpr.Width * 0.85);
-                txt.LineHeight = (int)(frameSpr.Height * 0.15);
+                txt.set_MaxWidth((int)(frameSpr.Width * 0.85));
+                txt.set_LineHeight((int)(frameSpr.Height * 0.15));
                 string rname = LevelManager.GetRoomName(roomNode2);
                 // Titles longer than 12 characters are cut to 12 and followed by "..." so they fit
                 // the tile.
@@ -601,8 +599,8 @@ namespace com.torvevio.TQ
                 txt = new SpriteText();
                 txt = AddSprite(getRoomText(roomNode2), 0, 0, frameSpr.Width - 20);
                 txt.setParams(new Color(.35f, .35f, .35f), _theFont, (int)(frameSpr.Height * 0.07));
-                txt.MaxWidth = (int)(frameSpr.Width * 0.8);
-                txt.LineHeight = (int)(frameSpr.Height * 0.1);
+                txt.set_MaxWidth((int)(frameSpr.Width * 0.8));
+                txt.set_LineHeight((int)(frameSpr.Height * 0.1));
                 txt.Text = getRoomText(roomNode2);
                 txt.Tag = i;
                 txt.onClick = frameSpr.onClick;

@@ -35,7 +35,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			FONT_SIZE = 2 + (int) (WINDOW_HEIGHT * 0.03);
 		}
 		
-		public virtual void  refreshContent() {
+		public override void  refreshContent() {
 
 			// Only adds the background when none exists, so repeated refreshes do not stack
 			// copies.

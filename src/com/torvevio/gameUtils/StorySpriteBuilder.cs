@@ -117,26 +117,26 @@ namespace com.torvevio.gameUtils
         {
             Sprite sprite = null;
             SpriteText subsprite = null;
-            if (entry.showVariable != null)
+            if (entry.get_showVariable() != null)
             {
                 // A missing variable hides the entry just as "0" does; any other value shows it.
-                if ((state.getVariable(entry.showVariable) == null) || state.getVariable(entry.showVariable).Equals("0"))
+                if ((state.getVariable(entry.get_showVariable()) == null) || state.getVariable(entry.get_showVariable()).Equals("0"))
                     return;
             }
-            if (entry.type == StoryEntry.StoryEntryType.Text)
+            if (entry.get_type() == StoryEntry.StoryEntryType.Text)
             {
-                sprite = new SpriteText(entry.content, _fontColor, _font, entry.fontSize);
-                ((SpriteText)sprite).MaxWidth = _innerWindowWidth - 2 * _innerMargin;
-                ((SpriteText)sprite).LineHeight = entry.fontSize + _lineMargin;
+                sprite = new SpriteText(entry.get_content(), _fontColor, _font, entry.get_fontSize());
+                ((SpriteText)sprite).set_MaxWidth(_innerWindowWidth - 2 * _innerMargin);
+                ((SpriteText)sprite).set_LineHeight(entry.get_fontSize() + _lineMargin);
             }
-            else if (entry.type == StoryEntry.StoryEntryType.Image)
+            else if (entry.get_type() == StoryEntry.StoryEntryType.Image)
             {
-                if (entry.resSrc != null)
+                if (entry.get_resSrc() != null)
                 {
-                    SpriteTemplate tmp = _holder.GetTemplateByNameID(entry.resSrc, entry.frames);
+                    SpriteTemplate tmp = _holder.GetTemplateByNameID(entry.get_resSrc(), entry.get_frames());
                     sprite = new Sprite(tmp);
-                    sprite.AnimationEnabled = entry.autoAnim;
-                    sprite.Scale = entry.scale;
+                    sprite.AnimationEnabled = entry.get_autoAnim();
+                    sprite.Scale = entry.get_scale();
                     if (sprite.Width > _innerWindowWidth)
                     {
                         // An over-wide image is shrunk to fit. For example, window 900 and sprite
@@ -145,19 +145,19 @@ namespace com.torvevio.gameUtils
                     }
                 }
             }
-            else if (entry.type == StoryEntry.StoryEntryType.Button)
+            else if (entry.get_type() == StoryEntry.StoryEntryType.Button)
             {
                 sprite = _holder.CreateSpriteByTemplateByID("buttonsmall");
                 // The label size comes from the button height before the 0.75 scale below is
                 // applied.
-                subsprite = new SpriteText(entry.content, Color.black, _font, (int)(sprite.Height * 0.25));
+                subsprite = new SpriteText(entry.get_content(), Color.black, _font, (int)(sprite.Height * 0.25));
                 sprite.onClick = evButton;
                 sprite.Scale = (int)(sprite.Scale * 0.75f);
             }
-            else if (entry.type == StoryEntry.StoryEntryType.Checkbox)
+            else if (entry.get_type() == StoryEntry.StoryEntryType.Checkbox)
             {
                 sprite = _holder.CreateSpriteByTemplateByID("buttonmediumcheck");
-                subsprite = new SpriteText(entry.content, Color.black, _font, (int)(sprite.Height * 0.19));
+                subsprite = new SpriteText(entry.get_content(), Color.black, _font, (int)(sprite.Height * 0.19));
                 sprite.onClick = evCheckbox;
                 sprite.Scale = (int)(sprite.Scale * 0.75f);
                 // Clicking the label toggles the checkbox as well.
@@ -169,12 +169,12 @@ namespace com.torvevio.gameUtils
 
                 // Seeds the default only when nothing is stored, so a remembered choice is never
                 // overwritten.
-                if ((entry.changeVariable != null) && (entry.value != null) && (_storyState.getVariable(entry.changeVariable)==null))
-                    _storyState.setVariable(entry.changeVariable, entry.value);
+                if ((entry.get_changeVariable() != null) && (entry.get_value() != null) && (_storyState.getVariable(entry.get_changeVariable())==null))
+                    _storyState.setVariable(entry.get_changeVariable(), entry.get_value());
 
                 // "0" or no variable shows frame 1; any other value shows frame 0.
-                if ((entry.changeVariable != null) && (_storyState.getVariable(entry.changeVariable)!=null))
-                    sprite.ForceAnimationFrame((_storyState.getVariable(entry.changeVariable).Equals("0")) ? 1 : 0);
+                if ((entry.get_changeVariable() != null) && (_storyState.getVariable(entry.get_changeVariable())!=null))
+                    sprite.ForceAnimationFrame((_storyState.getVariable(entry.get_changeVariable()).Equals("0")) ? 1 : 0);
                 else
                     sprite.ForceAnimationFrame(1);
 
@@ -183,13 +183,13 @@ namespace com.torvevio.gameUtils
 
             if (sprite!=null)
             {
-                if (entry.type == StoryEntry.StoryEntryType.Image)
+                if (entry.get_type() == StoryEntry.StoryEntryType.Image)
                     sprite.SetPosition(_innerPosX + (_innerWindowWidth - sprite.Width) / 2, _currentYPos + _innerMargin);
-                else if (entry.type == StoryEntry.StoryEntryType.Text)
-                    sprite.SetPosition(_innerPosX + _innerMargin, _currentYPos + entry.fontSize/2+ _innerMargin);
+                else if (entry.get_type() == StoryEntry.StoryEntryType.Text)
+                    sprite.SetPosition(_innerPosX + _innerMargin, _currentYPos + entry.get_fontSize()/2+ _innerMargin);
                 else
                 {
-                    if (entry.type == StoryEntry.StoryEntryType.Button || entry.type == StoryEntry.StoryEntryType.Checkbox)
+                    if (entry.get_type() == StoryEntry.StoryEntryType.Button || entry.get_type() == StoryEntry.StoryEntryType.Checkbox)
                         _buttons.Add(sprite);
                     sprite.SetPosition(_innerPosX + (_innerWindowWidth - sprite.Width) / 2, _currentYPos + _innerMargin);
                 }
@@ -197,26 +197,26 @@ namespace com.torvevio.gameUtils
 
                 // For example, fontSize 20 and lineMargin 4 give a LineHeight of 24. A WordsNumber
                 // of 3 then advances 72 + 12 = 84.
-                if (entry.type == StoryEntry.StoryEntryType.Text)
-                    _currentYPos += ((SpriteText)sprite).WordsNumber * ((SpriteText)sprite).LineHeight + (int)(0.5f * ((SpriteText)sprite).LineHeight);
+                if (entry.get_type() == StoryEntry.StoryEntryType.Text)
+                    _currentYPos += ((SpriteText)sprite).WordsNumber * ((SpriteText)sprite).get_LineHeight() + (int)(0.5f * ((SpriteText)sprite).get_LineHeight());
                 else
                     _currentYPos += sprite.Height + _lineMargin;
-                entry.mainSprite = sprite;
+                entry.set_mainSprite(sprite);
             }
 
             if (subsprite!=null)
             {
                 // The label is centred in the area right of the left 6 percent of the checkbox.
-                if (entry.type == StoryEntry.StoryEntryType.Checkbox)
+                if (entry.get_type() == StoryEntry.StoryEntryType.Checkbox)
                     subsprite.SetPosition(sprite.XPos +  sprite.Width * 0.06f + (sprite.Width * 0.94f - subsprite.TextSize.x) /2, sprite.YPos + sprite.Height* 0.36f);
-                else if (entry.type == StoryEntry.StoryEntryType.Button)
+                else if (entry.get_type() == StoryEntry.StoryEntryType.Button)
                     subsprite.SetPosition(sprite.XPos + (sprite.Width - subsprite.TextSize.x) / 2, sprite.YPos + sprite.Height * 0.33f);
                 else
                     subsprite.SetPosition(sprite.XPos + (sprite.Width - subsprite.TextSize.x) / 2, sprite.YPos + sprite.Height * 0.45f);
                 // The label goes into _sprites so it scrolls, clips and unloads with its control,
                 // but not into _buttons, so it gets no highlight.
                 _sprites.Add(subsprite);
-                entry.additionalSprite = subsprite;
+                entry.set_additionalSprite(subsprite);
             }
         }
 

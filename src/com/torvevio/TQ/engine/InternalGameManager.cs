@@ -442,7 +442,7 @@ namespace com.torvevio.TQ.engine
 			}
 			if (newField.Type == Field.FieldType.CofnRuch)
 			{
-				_gameState.BonuCofnRuch = _gameState.BonusCofnRuch + 1;
+				_gameState.BonusCofnRuch = _gameState.BonusCofnRuch + 1;
 				if (_bonusBar != null)
 				{
 					_bonusBar.addBonus(newField.MainXPosition, newField.MainYPosition, Field.FieldType.CofnRuch);
@@ -685,7 +685,7 @@ namespace com.torvevio.TQ.engine
 					// the count before the undo and the restored count is kept, then one is
 					// charged. Example: 2 held and the snapshot says 3 gives 1; the snapshot says
 					// 1 gives 0.
-					_gameState.BonuCofnRuch = ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1;
+					_gameState.BonusCofnRuch = ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1;
 					RefreshBonuses();
 					_gameState.UndoSaveBonusUsed = _gameState.UndoSaveBonusUsed + 1;
 

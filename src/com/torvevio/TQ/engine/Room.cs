@@ -338,7 +338,7 @@ namespace com.torvevio.TQ.engine
 						// diagonal, the first of the three becomes one quad and the other two lose
 						// their own ground sprites. The counter then resets, so the grouping
 						// repeats in threes.
-						if(fieldsRow == 3 && _fields[r][c].GroundType == Field.FieldGroundType.ground)
+						if(fieldsRow == 3 && _fields[r][c].GroundType == Field.FieldGroundType.Puste)
 						{	
 							groundFieldsRow[1].unregisterGroundSprite(_spritesManager);
 							groundFieldsRow[2].unregisterGroundSprite(_spritesManager);
@@ -348,7 +348,7 @@ namespace com.torvevio.TQ.engine
 							_fields[r][c].registerSpritesGround(_spritesManager);
 					}
 				}
-				if(!regField && fieldsRow <3 && _fields[r][c] != null && _fields[r][c].GroundType == Field.FieldGroundType.ground)
+				if(!regField && fieldsRow <3 && _fields[r][c] != null && _fields[r][c].GroundType == Field.FieldGroundType.Puste)
 				{
 					groundFieldsRow[fieldsRow] = _fields[r][c];
 					fieldsRow++;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Java's Runnable, named by the Android-era pages.
+/// </summary>
+public interface Runnable
+{
+    void run();
+}
