@@ -7,6 +7,14 @@ using Tellaren;
 public class EditorLevelManager
 {
     private const string Todo = "issue 'Room editor'";
+    public const string ROOM_EXT = ".room";
+
+    /// <summary>The editor's rooms, a room file each, under the save folder.</summary>
+    public static string ROOMS_DIR
+    {
+        get { return MainConsts.SAVE_DIR + "/rooms"; }
+    }
+
     private static EditorLevelManager _theObj = null;
 
     public static EditorLevelManager getInstance()

@@ -54,12 +54,15 @@ namespace UnityEngine
         public int depth;
         public int alpha;
         public float angle;
+        /// <summary>For a texture drawn from a strip of frames: which frame, and of how many.</summary>
+        public int frame, frames;
 
         public override string ToString()
         {
             string a = alpha < 255 ? " alpha " + alpha : string.Empty;
             string t = angle != 0 ? " turned " + angle : string.Empty;
-            return kind + " " + rect + " \"" + content + "\"" + a + t;
+            string f = frames > 1 ? " frame " + frame + "/" + frames : string.Empty;
+            return kind + " " + rect + " \"" + content + "\"" + f + a + t;
         }
     }
 
@@ -112,6 +115,9 @@ namespace UnityEngine
         public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
         {
             Record("texture", position, image == null ? null : image.name);
+            DrawCall d = Drawn[Drawn.Count - 1];
+            d.frames = (int)System.Math.Round(1 / texCoords.width);
+            d.frame = (int)(texCoords.x / texCoords.width + 0.001f);
         }
 
         static void Record(string kind, Rect position, string content)

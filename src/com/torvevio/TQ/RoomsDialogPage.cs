@@ -332,7 +332,6 @@ namespace com.torvevio.TQ
 			else
 			{
 				_spritesManager.unregisterSprite(_licznikSpr2);
-				_spritesManager.unregisterSprite(_licznikTxtSpr);
 			}
 			_spritesManager.registerSprite(_licznikSpr2, false, false);
 			_licznikSpr2.Visible = true;
