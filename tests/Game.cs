@@ -1,4 +1,5 @@
 using System.Linq;
+using System.IO;
 using com.torvevio.gameUtils;
 using Player;
 using UnityEngine;
@@ -57,5 +58,45 @@ public abstract class Game : Fresh
         DrawCall d = Drawn(content);
         Assert.NotNull(d);
         return Do("click " + (int)(d.rect.x + d.rect.width / 2) + " " + (int)(d.rect.y + d.rect.height / 2));
+    }
+}
+
+/// <summary>A room played from the rooms page, with the helpers its tests share.</summary>
+public abstract class PlayedRoom : Game
+{
+    protected com.torvevio.TQ.engine.InternalGameManager Play
+    {
+        get { return ((com.torvevio.TQ.GameDialogPage)Page).get_gameManager(); }
+    }
+
+    protected com.torvevio.TQ.engine.GameState State
+    {
+        get { return Play.GameState; }
+    }
+
+    protected com.torvevio.TQ.engine.Field At(int row, int col)
+    {
+        return State.Room.getField(row, col);
+    }
+
+    /// <summary>Opens the room from its level's page, as a player who has it open and has turned
+    /// the in-game instructions off.</summary>
+    protected void Enter(string level, string room, string file)
+    {
+        com.torvevio.TQ.engine.PlayerStats.getObj().setRoomOpen(file, 0);
+        Manager.StoryState.setVariable("inst_show", "0");
+        Click("Play");
+        Click(level);
+        // The rooms page cuts titles to 12 characters.
+        Click(room.Length > 12 ? room.Substring(0, 12) + "..." : room);
+        Do("wait 1");
+        Assert.IsType<com.torvevio.TQ.GameDialogPage>(Page);
+    }
+
+    /// <summary>Presses each movement key (w, a, s, d) in turn and lets the robot get there.</summary>
+    protected void Walk(string keys)
+    {
+        foreach (char k in keys)
+            Do("key " + k, "wait 30");
     }
 }

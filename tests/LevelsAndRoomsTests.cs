@@ -100,6 +100,16 @@ public class LevelsAndRoomsTests : Game
     }
 
     [Fact]
+    public void AClickOnAnOpenRoomStartsIt()
+    {
+        Manager.StoryState.setVariable("inst_show", "0");
+        OpenLevel("Warehouse");
+        Click("Crates and k...");
+        Assert.IsType<GameDialogPage>(Page);
+        Assert.Equal("room02", SaveManager.getInstance().getStringKey("CurrentRoomFile"));
+    }
+
+    [Fact]
     public void TheLevelsAndBackButtonsOfTheRoomsPage()
     {
         OpenLevel("Warehouse");

@@ -144,7 +144,8 @@ namespace Player
                     page = canvas;
             o.AppendLine("page: " + page);
             foreach (DrawCall d in System.Linq.Enumerable.OrderByDescending(GUI.Drawn, d => d.depth))
-                o.AppendLine("  " + d);
+                if (!string.IsNullOrEmpty(d.content))
+                    o.AppendLine("  " + d);
             foreach (Text t in Engine.FindAll<Text>())
                 if (t.enabled && t.text.Length > 0)
                     o.AppendLine("  ui " + t.gameObject.name + " \"" + t.text + "\"");

@@ -683,9 +683,9 @@ namespace com.torvevio.TQ.engine
 					}
 					// LoadRoom may have restored a different undo-bonus count, so the smaller of
 					// the count before the undo and the restored count is kept, then one is
-					// charged. Example: 2 held and the snapshot says 3 gives 1; the snapshot says
-					// 1 gives 0.
-					_gameState.BonusCofnRuch = ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1;
+					// charged, but never below 0. Example: 2 held and the snapshot says 3 gives 1; the
+					// snapshot says 1 gives 0, and so does a snapshot from before the pick-up.
+					_gameState.BonusCofnRuch = System.Math.Max(0, ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1);
 					RefreshBonuses();
 					_gameState.UndoSaveBonusUsed = _gameState.UndoSaveBonusUsed + 1;
 
@@ -804,8 +804,9 @@ namespace com.torvevio.TQ.engine
 		{
 			if(! _playingFinishAnimation)
 			{
-				// The status check stops OutOfTime from being raised again on later ticks.
-				if (_gameState.TimeLeft <= 0 && _currentStatus != gameStatus.OutOfTime)
+				// Only a room still played runs out of time: a room finished or lost in its last
+				// second keeps its end, and OutOfTime is not raised again on later ticks.
+				if (_gameState.TimeLeft <= 0 && _currentStatus == gameStatus.Playing)
 				{
 					finishGame(gameStatus.OutOfTime);
 				}
