@@ -613,9 +613,9 @@ namespace com.torvevio.TQ
 		private void createSteamInfo(string text) 
         {
 			SpritePathText nextLvlDesc = AddMsgSprite(text, (int) (WINDOW_WIDTH*0.45), LINE_START + LINE_MOVE*14);
-			// An invisible sprite acts as the click area for the store link.
+			// An invisible sprite over the text acts as the click area for the store link.
 			_fakeSteamSpr = new SpriteNotAnimated(_spriteHolder.GetTemplateByID("empty"));
-			_fakeSteamSpr.SetPosition((int) (WINDOW_WIDTH*0.45), (int) (WINDOW_HEIGHT*0.5));
+			_fakeSteamSpr.SetPosition(nextLvlDesc.XPos, nextLvlDesc.YPos);
 			_spritesManager.registerSprite(_fakeSteamSpr, false, false);
 			_fakeSteamSpr.onClick = new ClickEventAnonymousInnerClassHelper4(this);
 		}

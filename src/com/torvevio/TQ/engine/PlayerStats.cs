@@ -342,6 +342,10 @@ namespace com.torvevio.TQ.engine
 			_achievements["achievement_laser"] =
 				new Achievement ("achievement_laser",
 				                 "ACHIEVEMENT_ID_PLACEHOLDER_27");
+
+			_achievements["achievement_robot_finalowy"] =
+				new Achievement ("achievement_robot_finalowy",
+				                 "ACHIEVEMENT_ID_PLACEHOLDER_28");
 					
 		}
 		
