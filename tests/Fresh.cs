@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -27,11 +29,32 @@ public abstract class Fresh : IDisposable
     protected static void Restart()
     {
         Engine.Reset();
-        foreach (Type t in typeof(SaveManager).Assembly.GetTypes())
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (f.FieldType == t && !f.IsInitOnly && !f.IsLiteral)
-                    f.SetValue(null, null);
-        typeof(ResolutionSettings).GetField("_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        // The game's static fields start over as in a new process: back to their first values.
+        foreach (var field in FirstValues)
+            field.Key.SetValue(null, field.Value);
+    }
+
+    static Dictionary<FieldInfo, object> firstValues;
+
+    static Dictionary<FieldInfo, object> FirstValues
+    {
+        get
+        {
+            if (firstValues == null)
+            {
+                firstValues = new Dictionary<FieldInfo, object>();
+                foreach (Type t in typeof(SaveManager).Assembly.GetTypes())
+                {
+                    if (t.IsGenericTypeDefinition)
+                        continue;
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly && !f.IsLiteral)
+                            firstValues[f] = f.GetValue(null);
+                }
+            }
+            return firstValues;
+        }
     }
 
     public void Dispose()

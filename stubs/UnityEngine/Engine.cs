@@ -207,11 +207,10 @@ namespace UnityEngine
             frameCount++;
         }
 
+        /// <summary>A new start begins at frame 0; the clock goes on, as the wall clock does.</summary>
         internal static void Reset()
         {
             deltaTime = 0;
-            time = 0;
-            realtimeSinceStartup = 0;
             frameCount = 0;
         }
     }
