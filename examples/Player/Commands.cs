@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.Text;
+using Tellaren;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Valve.Interop;
 
@@ -79,6 +81,17 @@ namespace Player
                     break;
                 case "set":
                     return Set(a[1], line.Trim().Substring(line.Trim().IndexOf(a[1], 4) + a[1].Length).Trim());
+                case "pick":
+                    foreach (ListView list in Engine.FindAll<ListView>())
+                    {
+                        int n = (int)N(a[1]);
+                        if (n < 1 || n > list.Items.Count)
+                            return "no item " + n + "\n";
+                        Engine.Guard(() => list.Items[n - 1].OnPointerClick(new PointerEventData()));
+                        Frames(1);
+                        return string.Empty;
+                    }
+                    return "no list\n";
                 case "wait":
                     Frames((int)N(a[1]));
                     break;
@@ -147,8 +160,11 @@ namespace Player
                 if (!string.IsNullOrEmpty(d.content))
                     o.AppendLine("  " + d);
             foreach (Text t in Engine.FindAll<Text>())
-                if (t.enabled && t.text.Length > 0)
+                if (t.enabled && t.text.Length > 0 && t.GetComponent<ListItem>() == null)
                     o.AppendLine("  ui " + t.gameObject.name + " \"" + t.text + "\"");
+            foreach (ListView list in Engine.FindAll<ListView>())
+                for (int i = 0; i < list.Items.Count; i++)
+                    o.AppendLine("  item " + (i + 1) + " \"" + list.Items[i].Label + "\"" + (list.Items[i] == list.SelectedItem ? " selected" : string.Empty));
             foreach (Selectable s in Engine.FindAll<Selectable>())
                 o.AppendLine("  ui " + s.gameObject.name + (s.interactable ? string.Empty : " disabled") + Value(s));
             for (; soundsSeen < AudioSource.Played.Count; soundsSeen++)

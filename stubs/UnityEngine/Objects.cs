@@ -19,7 +19,10 @@ namespace UnityEngine
                 return;
             obj.destroyed = true;
             if (obj is GameObject go)
+            {
+                go.transform.SetParent(null, false);
                 Engine.objects.Remove(go);
+            }
         }
 
         static bool IsNull(Object o)

@@ -1,8 +1,12 @@
 // Stand-in for the Unity engine: textures. A PNG's size is read from its header; its pixels are
-// decoded (by the BigGustave package) only when a script reads them.
+// decoded (by the BigGustave package) only when a script reads them. EncodeToJPG writes a baseline
+// JPEG through the JpegLibrary package.
 using System;
+using System.Buffers;
 using System.IO;
+using System.Runtime.CompilerServices;
 using BigGustave;
+using JpegLibrary;
 
 namespace UnityEngine
 {
@@ -93,6 +97,15 @@ namespace UnityEngine
             pixels = (Color[])colors.Clone();
         }
 
+        /// <summary>Gives the texture a new size; its pixels are then undefined until set.</summary>
+        public bool Resize(int newWidth, int newHeight)
+        {
+            width = newWidth;
+            height = newHeight;
+            pixels = new Color[width * height];
+            return true;
+        }
+
         public void Apply()
         {
         }
@@ -100,9 +113,59 @@ namespace UnityEngine
 
     public static class ImageConversion
     {
+        /// <summary>The texture as a JPEG file of quality 75.</summary>
         public static byte[] EncodeToJPG(this Texture2D tex)
         {
-            throw new NotImplementedException("issue 'Room editor'");
+            JpegEncoder encoder = new JpegEncoder();
+            encoder.SetQuantizationTable(JpegStandardQuantizationTable.ScaleByQuality(JpegStandardQuantizationTable.GetLuminanceTable(JpegElementPrecision.Precision8Bit, 0), 75));
+            encoder.SetQuantizationTable(JpegStandardQuantizationTable.ScaleByQuality(JpegStandardQuantizationTable.GetChrominanceTable(JpegElementPrecision.Precision8Bit, 1), 75));
+            encoder.SetHuffmanTable(true, 0, JpegStandardHuffmanEncodingTable.GetLuminanceDCTable());
+            encoder.SetHuffmanTable(false, 0, JpegStandardHuffmanEncodingTable.GetLuminanceACTable());
+            encoder.SetHuffmanTable(true, 1, JpegStandardHuffmanEncodingTable.GetChrominanceDCTable());
+            encoder.SetHuffmanTable(false, 1, JpegStandardHuffmanEncodingTable.GetChrominanceACTable());
+            encoder.AddComponent(1, 0, 0, 0, 1, 1);
+            encoder.AddComponent(2, 1, 1, 1, 1, 1);
+            encoder.AddComponent(3, 1, 1, 1, 1, 1);
+            encoder.SetInputReader(new YCbCrReader(tex));
+            ArrayBufferWriter<byte> output = new ArrayBufferWriter<byte>();
+            encoder.SetOutput(output);
+            encoder.Encode();
+            return output.WrittenSpan.ToArray();
+        }
+
+        /// <summary>Hands the encoder 8x8 blocks of Y, Cb or Cr, rows from the top.</summary>
+        class YCbCrReader : JpegBlockInputReader
+        {
+            readonly Texture2D tex;
+
+            public YCbCrReader(Texture2D tex)
+            {
+                this.tex = tex;
+            }
+
+            public override int Width
+            {
+                get { return tex.width; }
+            }
+
+            public override int Height
+            {
+                get { return tex.height; }
+            }
+
+            public override void ReadBlock(ref short blockRef, int componentIndex, int x, int y)
+            {
+                for (int j = 0; j < 8; j++)
+                    for (int i = 0; i < 8; i++)
+                    {
+                        Color c = tex.GetPixel(x + i, tex.height - 1 - (y + j));
+                        float r = c.r * 255, g = c.g * 255, b = c.b * 255;
+                        float v = componentIndex == 0 ? 0.299f * r + 0.587f * g + 0.114f * b
+                            : componentIndex == 1 ? 128 - 0.168736f * r - 0.331264f * g + 0.5f * b
+                            : 128 + 0.5f * r - 0.418688f * g - 0.081312f * b;
+                        Unsafe.Add(ref blockRef, j * 8 + i) = (short)Math.Clamp((int)Math.Round(v), 0, 255);
+                    }
+            }
         }
     }
 }

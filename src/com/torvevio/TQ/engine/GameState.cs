@@ -27,6 +27,7 @@ namespace com.torvevio.TQ.engine
 
 		private Room _room;
 		private SpriteTemplatesHolder _holder;
+		private string _roomFile;
 		private int _playersRow, _playersCol;
 		private int[] _counters = new int[11];
 
@@ -35,6 +36,7 @@ namespace com.torvevio.TQ.engine
 		public GameState(SpritesManager sprMan, SpriteTemplatesHolder holder, string roomFile, bool isExternal)
 		{
 			_holder = holder;
+			_roomFile = roomFile;
 			LoadDefinitions();
 			string content = ReadRoom(roomFile, isExternal);
 			if (content != null)
@@ -288,11 +290,16 @@ namespace com.torvevio.TQ.engine
 			_room.RegisterDrawOrder();
 		}
 
-		/// <summary>Writes the room, as it is now, to the editor's room of that name.</summary>
+		/// <summary>
+		/// Writes the room, as it is now, to the editor's room of that name; an editor room saved
+		/// under another name is renamed so.
+		/// </summary>
 		public virtual void SaveToFile(string name)
 		{
 			Directory.CreateDirectory(EditorLevelManager.ROOMS_DIR);
 			File.WriteAllText(EditorLevelManager.ROOMS_DIR + "/" + name + EditorLevelManager.ROOM_EXT, StringContent);
+			if (_roomFile != name && EditorLevelManager.getInstance().isLevelReady(_roomFile))
+				EditorLevelManager.getInstance().deleteRoom(_roomFile);
 		}
 
 		/// <summary>Makes the board rows by cols, for saving; new fields copy the first field.</summary>
