@@ -161,9 +161,20 @@ public class EditorLevelManager
             File.Copy(getPreviewPath(oldName), getPreviewPath(newName), true);
     }
 
+    /// <summary>
+    /// Shares the room on the Workshop: its room file, description and roomName.txt holding its
+    /// name go up as the item's content, with its preview.
+    /// </summary>
     public void syncRoomWithSteam(string name)
     {
-        throw new System.NotImplementedException("issue 'Steam Workshop rooms'");
+        string folder = MainConsts.SAVE_DIR + "/upload/" + name;
+        if (Directory.Exists(folder))
+            Directory.Delete(folder, true);
+        Directory.CreateDirectory(folder);
+        File.Copy(PathOf(name, ROOM_EXT), folder + "/" + name + ROOM_EXT);
+        File.WriteAllText(folder + "/" + name + ".desc", getDescription(name));
+        File.WriteAllText(folder + "/roomName.txt", name);
+        SteamFacade.uploadItem(name, getDescription(name), Path.GetFullPath(folder), Path.GetFullPath(getPreviewPath(name)));
     }
 
     private string UniqueName(string name)

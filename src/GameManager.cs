@@ -535,9 +535,9 @@ public class GameManager : MonoBehaviour
         bool installInfo = NativeEntrypoints.SteamAPI_ISteamUGC_GetItemInstallInfo(pSteamUGC, workshopItemID, ref installedTimestamp, installFolder, maxItemPathLength, ref itemSize);
         if (installInfo)
         {
-            if ( File.Exists(installFolder.ToString() + "\\roomName.txt") )
+            if ( File.Exists(installFolder.ToString() + "/roomName.txt") )
             {
-                StreamReader reader = File.OpenText(installFolder.ToString() + "\\roomName.txt");
+                StreamReader reader = File.OpenText(installFolder.ToString() + "/roomName.txt");
                 string roomName = reader.ReadToEnd();
                 reader.Close();
 
@@ -561,7 +561,7 @@ public class GameManager : MonoBehaviour
                 // updated item replaces the older copy.
                 foreach (string file in files)
                 {
-                    File.Copy(file, MainConsts.WORKSHOP_DIR + "/" + roomName + "\\" + Path.GetFileName(file), true);
+                    File.Copy(file, MainConsts.WORKSHOP_DIR + "/" + roomName + "/" + Path.GetFileName(file), true);
                 }
             }
             else

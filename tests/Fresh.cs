@@ -22,6 +22,7 @@ public abstract class Fresh : IDisposable
         Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(Dir, "steam"));
         Environment.SetEnvironmentVariable("STEAM_STANDIN_LANGUAGE", null);
         Valve.Interop.SteamClient.Running = true;
+        Valve.Interop.SteamClient.Recorded.Clear();
         Restart();
     }
 

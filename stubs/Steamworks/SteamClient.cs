@@ -1,8 +1,9 @@
 // Stand-in for the Steam client: a running client on this machine, kept in a folder. The folder is
 // the setting STEAM_STANDIN_DIR (by default ~/.steam-standin); the client's language is the setting
 // STEAM_STANDIN_LANGUAGE (by default "english"). In the folder: workshop/<item id>/ is a subscribed
-// Workshop item, installed unless it holds a file named "downloading"; achievements.txt lists the
-// achievements unlocked.
+// Workshop item, installed unless it holds a file named "downloading"; uploads/<item id>/ is an item
+// the player created, with its content, preview, title.txt and description.txt; achievements.txt
+// lists the achievements unlocked.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +69,11 @@ namespace Valve.Steamworks
         public static IntPtr SteamUGC()
         {
             return (IntPtr)4;
+        }
+
+        public static IntPtr SteamUtils()
+        {
+            return (IntPtr)5;
         }
     }
 }

@@ -26,4 +26,18 @@ namespace Valve.Steamworks
     {
         public ulong m_unAll64Bits;
     }
+
+    public enum EWorkshopFileType
+    {
+        k_EWorkshopFileTypeCommunity = 0,
+    }
+
+    /// <summary>The result of SubmitItemUpdate, callback 3404.</summary>
+    public struct SubmitItemUpdateResult_t
+    {
+        public const int k_iCallback = 3404;
+        public EResult m_eResult;
+        [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+        public bool m_bUserNeedsToAcceptWorkshopLegalAgreement;
+    }
 }
