@@ -46,6 +46,12 @@ public abstract class Game : Fresh
         get { return Manager.getDialogPage(); }
     }
 
+    /// <summary>The uGUI component of the active object of that name.</summary>
+    protected static T Ui<T>(string name)
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
     /// <summary>What the last frame drew with this text or texture name.</summary>
     protected static DrawCall Drawn(string content)
     {

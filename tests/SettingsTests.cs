@@ -5,11 +5,6 @@ using Xunit;
 
 public class SettingsTests : PlayedRoom
 {
-    static T Ui<T>(string name)
-    {
-        return GameObject.Find(name).GetComponent<T>();
-    }
-
     void OpenSettings()
     {
         Click("Settings");
