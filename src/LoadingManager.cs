@@ -1,12 +1,10 @@
 /// <summary>
 /// Tracks a room being loaded or downloaded, for the loading text; the game loads its rooms at once,
-/// so no request stays pending and the texts stay empty.
+/// so no request is ever pending and the texts stay empty.
 /// </summary>
 public class LoadingManager
 {
     private static LoadingManager _theObj = null;
-    private string _lastLoadRequest = string.Empty;
-    private string _lastDownloadRequest = string.Empty;
 
     public static LoadingManager getInstance()
     {
@@ -17,8 +15,6 @@ public class LoadingManager
 
     public void onStartScene()
     {
-        _lastLoadRequest = string.Empty;
-        _lastDownloadRequest = string.Empty;
     }
 
     public void onUpdate()
@@ -27,12 +23,12 @@ public class LoadingManager
 
     public string getLastLoadRequest()
     {
-        return _lastLoadRequest;
+        return string.Empty;
     }
 
     public string getLastDownloadRequest()
     {
-        return _lastDownloadRequest;
+        return string.Empty;
     }
 
     public string getDownloadProgressMessage()

@@ -26,6 +26,19 @@ public class PlayingTests : PlayedRoom
     }
 
     [Fact]
+    public void TheRoomTextReadsBackExactlyWithItsCounters()
+    {
+        Enter("Warehouse", "Crates and keys", "room02");
+        Walk("dd");
+        string text = State.StringContent;
+        Assert.StartsWith("10 7 3 1 15 ", text);
+        State.LoadRoom(Manager.getSpritesManager(), SpriteTemplatesHolder.getObj(null, null), text, "room02");
+        Assert.Equal(text, State.StringContent);
+        Assert.Equal(22, State.Score);
+        Assert.Equal(Field.FieldType.Robot, State.RobotField.Type);
+    }
+
+    [Fact]
     public void TheKeysMoveTheRobotOneFieldButNotIntoWallsOrOffTheBoard()
     {
         Directory.CreateDirectory(EditorLevelManager.ROOMS_DIR);

@@ -8,13 +8,11 @@ namespace Valve.Steamworks
         k_EResultFail = 2,
         k_EResultInvalidParam = 8,
         k_EResultFileNotFound = 9,
-        k_EResultAccessDenied = 15,
     }
 
     public enum EBroadcastUploadResult
     {
         k_EBroadcastUploadResultNone = 0,
-        k_EBroadcastUploadResultOK = 1,
     }
 
     public enum EControllerSourceMode

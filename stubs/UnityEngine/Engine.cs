@@ -408,12 +408,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
+        static readonly System.Random rng = new System.Random();
 
         /// <summary>An int from min to max, max excluded.</summary>
         public static int Range(int min, int max)
