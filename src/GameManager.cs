@@ -217,6 +217,8 @@ public class GameManager : MonoBehaviour
             _dialogPage.unloadAll();
             // result must be a string holding the room file name, or the cast throws.
             _lastRoomName = (string) result;
+            if (dialog_id == MainActivity.GAMEOVER_PLAY)
+                _lastlevelIndex = LevelManager.getInstance().GetRoomLevel((string) result, _lastlevelIndex);
             _dialogPage = new GameDialogPage(this, _spritesMan, Screen.width, Screen.height);
             SaveManager.getInstance().setStringKey("CurrentRoomFile", (string) result);
             SaveManager.getInstance().setIntKey("LevelIndex", _lastlevelIndex);

@@ -71,15 +71,15 @@ public class BonusTests : PlayedRoom
     }
 
     [Fact]
-    public void UndoingToBeforeThePickUpOfTheUndoLeavesNoneAndPutsItBack()
+    public void UndoingToBeforeThePickUpOfTheUndoStillChargesIt()
     {
         Walk("wwwww");
         Do("key 4", "wait 2");
-        Assert.Equal(0, State.BonusCofnRuch);
+        Assert.Equal(-1, State.BonusCofnRuch);
         Assert.Equal(Field.FieldType.CofnRuch, At(1, 5).Type);
 
-        // The robot is back at (1, 2).
+        // The robot is back at (1, 2); picking the undo up again only pays the charge back.
         Walk("www");
-        Assert.Equal(1, State.BonusCofnRuch);
+        Assert.Equal(0, State.BonusCofnRuch);
     }
 }

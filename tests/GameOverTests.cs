@@ -66,17 +66,33 @@ public class GameOverTests : PlayedRoom
     }
 
     [Fact]
-    public void NextRoomOpensTheNextClosedRoomForItsExperience()
+    public void NextRoomOpensTheNextClosedRoomForItsExperienceInThisLevelOrTheNext()
     {
         WinFirstRoom();
         int exp = PlayerStats.getObj().PlayersEXP;
-        // The label hangs from the bottom of the button.
-        Rect label = Drawn("Next room: Hot floor for 96 experience").rect;
-        Do("click " + (label.x + 10) + " " + (label.y - 10));
-        Assert.IsType<GameDialogPage>(Page);
+        NextRoom("Hot floor for 96");
         Assert.Equal("room03", SaveManager.getInstance().getStringKey("CurrentRoomFile"));
         Assert.Equal(0, PlayerStats.getObj().getRoomOpen("room03"));
         Assert.Equal(exp - 96, PlayerStats.getObj().PlayersEXP);
+
+        // The last room of the Warehouse leads to the first of the Laboratory, and back to its page.
+        Walk("wwwwdddddd");
+        Do("wait 200");
+        NextRoom("Bonus store for 120");
+        Assert.NotNull(Drawn("Bonus store"));
+        State.TimeLeft = 0;
+        Do("wait 200");
+        Click("Return");
+        Assert.IsType<RoomsDialogPage>(Page);
+        Assert.NotNull(Drawn("Level: Laboratory"));
+    }
+
+    void NextRoom(string offer)
+    {
+        // The label hangs from the bottom of the button.
+        Rect label = Drawn("Next room: " + offer + " experience").rect;
+        Do("click " + (label.x + 10) + " " + (label.y - 10));
+        Assert.IsType<GameDialogPage>(Page);
     }
 
     [Fact]

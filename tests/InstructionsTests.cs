@@ -15,7 +15,12 @@ public class InstructionsTests : PlayedRoom
     public void TheFirstFrameShowsOnItsPanelAndItsButtonsLeadToOtherFramesAndBack()
     {
         Instructions();
-        Assert.NotNull(Drawn("white"));
+        Rect window = Drawn("white").rect;
+        // The frame starts at the window's top-left corner and runs along its edges.
+        Rect corner = Drawn("framelg").rect;
+        Assert.Equal((window.x, window.y), (corner.x, corner.y));
+        foreach (string piece in new[] { "framepoziom", "frameld", "framepionl" })
+            Assert.NotNull(Drawn(piece));
         Assert.NotNull(Drawn("How to play"));
         Assert.NotNull(Drawn("robo_256_256"));
 

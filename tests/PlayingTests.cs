@@ -26,6 +26,21 @@ public class PlayingTests : PlayedRoom
     }
 
     [Fact]
+    public void AnIdleRobotPlaysItsReminderThenMovesAsBefore()
+    {
+        Enter("Warehouse", "First containers", "room01");
+        int row = State.PlayersRow;
+        Do("wait 400");
+        Assert.NotNull(Drawn("grarobotremind"));
+        Do("wait 30");
+        Assert.Null(Drawn("grarobotremind"));
+        Assert.NotNull(Drawn("grarobot"));
+        Walk("d");
+        Assert.Equal(row + 1, State.PlayersRow);
+        Assert.Equal(Field.FieldType.Robot, State.RobotField.Type);
+    }
+
+    [Fact]
     public void TheRoomTextReadsBackExactlyWithItsCounters()
     {
         Enter("Warehouse", "Crates and keys", "room02");

@@ -343,8 +343,11 @@ namespace com.torvevio.gameUtils
         {
             _sprBack = new SpritePrimitive(_backColor, 224);
             _sprBack.Rect = new Rect(_innerPosX, _innerPosY, _innerWindowWidth, _innerWindowHeight);
-            // The background is registered first, then the content, then the arrows.
+            // The background is registered first, then the frame, the content and the arrows.
             _sprManager.registerSprite(_sprBack, false, true);
+
+            foreach (var spr in _frameSprites)
+                _sprManager.registerSprite(spr, false, true);
 
             foreach (var spr in _sprites)
                 _sprManager.registerSprite(spr, false, false);

@@ -683,9 +683,9 @@ namespace com.torvevio.TQ.engine
 					}
 					// LoadRoom may have restored a different undo-bonus count, so the smaller of
 					// the count before the undo and the restored count is kept, then one is
-					// charged, but never below 0. Example: 2 held and the snapshot says 3 gives 1; the
-					// snapshot says 1 gives 0, and so does a snapshot from before the pick-up.
-					_gameState.BonusCofnRuch = System.Math.Max(0, ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1);
+					// charged. Example: 2 held and the snapshot says 3 gives 1; the snapshot says
+					// 1 gives 0.
+					_gameState.BonusCofnRuch = ((oldBonusesNumber < _gameState.BonusCofnRuch) ? oldBonusesNumber : _gameState.BonusCofnRuch) - 1;
 					RefreshBonuses();
 					_gameState.UndoSaveBonusUsed = _gameState.UndoSaveBonusUsed + 1;
 
@@ -811,7 +811,28 @@ namespace com.torvevio.TQ.engine
 					finishGame(gameStatus.OutOfTime);
 				}
 				_gameState.TimeLeft = _gameState.TimeLeft - 1;
+				if (_currentStatus == gameStatus.Playing && !_robotIsAnimated && _spritesHolder.Get2d3dMode()
+					&& DateTimeHelperClass.CurrentUnixTimeMillis() - _lastActionTime > REMIND_TIME * 1000)
+				{
+					remind();
+				}
 			}
+		}
+
+		/// <summary>
+		/// The idle robot plays its reminder once in its cell, placed as finishGame places the end
+		/// animation; evEndRemind puts the robot back. Only an action starts the wait again.
+		/// </summary>
+		private void remind()
+		{
+			Sprite animSprite = _spritesHolder.CreateSpriteForRobot("grarobotremind", _gameState.Room.Scale);
+			animSprite.SetPosition(GameState.RobotField.RobotXPosition, GameState.RobotField.RobotYPosition);
+			int oldFieldSpriteIndex = _spritesManager.getSpriteIndex(GameState.RobotField.FieldSprite);
+			GameState.TransformField(_spritesManager, GameState.RobotField, Field.FieldType.Puste);
+			_spritesManager.registerSpriteAtIndex(animSprite, oldFieldSpriteIndex, false);
+			_spritesManager.registerEffect(new AnimateOnceEffect(animSprite, null, evEndRemind, 0, -1));
+			_robotIsAnimated = true;
+			_freeObjects.Add(animSprite);
 		}
 
 		/// <summary>

@@ -125,6 +125,20 @@ namespace com.torvevio.TQ.engine
 		}
 
 		/// <summary>
+		/// The level, when it holds the file or is -1 (a room played from the editor); otherwise
+		/// the first level that holds it, as for the next closed room in another level.
+		/// </summary>
+		public virtual int GetRoomLevel(string file, int level)
+		{
+			if (level == -1 || GetRoomNodeByFileName(file, level) != null)
+				return level;
+			for (int l = 0; l < _levels.Count; l++)
+				if (GetRoomNodeByFileName(file, l) != null)
+					return l;
+			return level;
+		}
+
+		/// <summary>
 		/// The first built-in room after the file's one, going round the list, that is not open yet;
 		/// null when all are open.
 		/// </summary>
