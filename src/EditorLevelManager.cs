@@ -104,7 +104,10 @@ public class EditorLevelManager
         return PathOf(name, ".jpg");
     }
 
-    /// <summary>A new room of floor with the robot in its corner, under a name not yet used.</summary>
+    /// <summary>
+    /// A new room of floor with the robot next to its corner, under a name not yet used: the
+    /// corner field is the one a growing room copies.
+    /// </summary>
     public void createEmpty()
     {
         createEmpty(UniqueName(AndroidStringsReader.GetString("new_external_room")));
@@ -112,12 +115,12 @@ public class EditorLevelManager
 
     public void createEmpty(string name)
     {
-        System.Text.StringBuilder room = new System.Text.StringBuilder("8 8 0 0 10 120 0 0 0 0 0 0 0 0 0");
+        System.Text.StringBuilder room = new System.Text.StringBuilder("8 8 1 1 10 120 0 0 0 0 0 0 0 0 0");
         for (int r = 0; r < 8; r++)
         {
             room.Append('\n');
             for (int c = 0; c < 8; c++)
-                room.Append(c == 0 ? "" : "  ").Append(r == 0 && c == 0 ? "11" : "0").Append(" 0 0 0");
+                room.Append(c == 0 ? "" : "  ").Append(r == 1 && c == 1 ? "11" : "0").Append(" 0 0 0");
         }
         Write(name, room.Append('\n').ToString(), string.Empty);
     }

@@ -84,9 +84,7 @@ public class EditorRoomList : MonoBehaviour {
       GameObject.Find("ButtonPlay").GetComponent<Button>().interactable = true;
       GameObject.Find("ButtonParams").GetComponent<Button>().interactable = true;
       GameObject.Find("ButtonDelete").GetComponent<Button>().interactable = true;
-      // Share stays disabled even when a room is selected; onShare itself is still guarded by the
-      // same checks.
-      GameObject.Find("ButtonShare").GetComponent<Button>().interactable = false;
+      GameObject.Find("ButtonShare").GetComponent<Button>().interactable = true;
     }
   }
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Valve.Interop;
 using Xunit;
 
-public class WorkshopTests : Game
+public class WorkshopTests : PlayedRoom
 {
     static void Item(ulong id, params string[] files)
     {
@@ -56,13 +56,26 @@ public class WorkshopTests : Game
         Assert.Equal(File.ReadAllText(MainConsts.WORKSHOP_DIR + "/Ice cave/Ice cave.room"), File.ReadAllText(EditorLevelManager.ROOMS_DIR + "/Ice cave.room"));
     }
 
+    [Fact]
+    public void AWorkshopRoomPlaysTheItemsFileAndItsEditorCopyTheEditorsOwn()
+    {
+        SyncAtStart();
+        Click("Room editor");
+        Do("press ButtonCloneWorkshop", "pick 1", "pick 1", "press ButtonParams", "set TimeInputField 33", "press ButtonSaveParams", "press ButtonBack");
+        Enter("Workshop rooms", "Ice cave", "Ice cave");
+        Assert.NotNull(Drawn("60"));
+
+        RestartGame();
+        Enter("Editor rooms", "Ice cave", "Ice cave");
+        Assert.NotNull(Drawn("33"));
+    }
+
     void Share(string room)
     {
         EditorLevelManager.getInstance().createEmpty(room);
         Click("Room editor");
         Do("pick 1");
-        GameObject.Find("LVRoomsList").GetComponent<EditorRoomList>().onShare();
-        Do("wait 30");
+        Do("press ButtonShare", "wait 30");
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public class GameDialogPage : DialogPage
 			}
 		}
 
-		_gameManager = new InternalGameManager(_spritesManager, _spritesTemplates, f, roomName, roomExternal);
+		_gameManager = new InternalGameManager(_spritesManager, _spritesTemplates, f, roomName, roomExternal, roomExternal && !roomFromEditor && roomNode.Attributes["external"].Value == "workshop");
 
 		// Returns before any HUD sprite is built when the room failed to load.
 		if (_gameManager.GameState.Room == null)

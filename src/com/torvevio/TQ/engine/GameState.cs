@@ -33,19 +33,23 @@ namespace com.torvevio.TQ.engine
 
 		private const int BASESCORE = 0, TIMELEFT = 1, SCORE = 2, STEPS = 3, KEYS = 4, SAVES = 5, FIRES = 6, VANISHERS = 7, UNDOS = 8, FIREUSED = 9, UNDOUSED = 10;
 
-		public GameState(SpritesManager sprMan, SpriteTemplatesHolder holder, string roomFile, bool isExternal)
+		/// <summary>
+		/// A room of the Workshop's rooms level is read from the Workshop's folder; other
+		/// external rooms from the editor's, then the Workshop's.
+		/// </summary>
+		public GameState(SpritesManager sprMan, SpriteTemplatesHolder holder, string roomFile, bool isExternal, bool isWorkshop)
 		{
 			_holder = holder;
 			_roomFile = roomFile;
 			LoadDefinitions();
-			string content = ReadRoom(roomFile, isExternal);
+			string content = ReadRoom(roomFile, isExternal, isWorkshop);
 			if (content != null)
 			{
 				LoadRoom(sprMan, holder, content, roomFile);
 			}
 		}
 
-		private static string ReadRoom(string roomFile, bool isExternal)
+		private static string ReadRoom(string roomFile, bool isExternal, bool isWorkshop)
 		{
 			if (!isExternal)
 			{
@@ -53,7 +57,7 @@ namespace com.torvevio.TQ.engine
 				return asset == null ? null : asset.text;
 			}
 			string file = EditorLevelManager.ROOMS_DIR + "/" + roomFile + EditorLevelManager.ROOM_EXT;
-			if (File.Exists(file))
+			if (!isWorkshop && File.Exists(file))
 				return File.ReadAllText(file);
 			string dir = MainConsts.WORKSHOP_DIR + "/" + roomFile;
 			if (Directory.Exists(dir))

@@ -52,9 +52,9 @@ namespace com.torvevio.TQ.engine
 
 		public long _nextMoveDelay;
 
-		public InternalGameManager(SpritesManager sprMan, SpriteTemplatesHolder aSprites, string roomFile, string roomName, bool isExternal)
+		public InternalGameManager(SpritesManager sprMan, SpriteTemplatesHolder aSprites, string roomFile, string roomName, bool isExternal, bool isWorkshop = false)
 		{
-			_gameState = new GameState(sprMan, aSprites, roomFile, isExternal);
+			_gameState = new GameState(sprMan, aSprites, roomFile, isExternal, isWorkshop);
 			// If no room was loaded, the rest stays unset, and the other members read Room and
 			// expect it.
 			if (_gameState.Room != null)
