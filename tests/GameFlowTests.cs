@@ -11,15 +11,6 @@ public class GameFlowTests : PlayedRoom
     }
 
     [Fact]
-    public void ReachingTheExitFinishesTheRoomAndOpensGameOver()
-    {
-        Walk("dddwwwwww");
-        Do("wait 60");
-        Assert.IsType<GameOverDialogPage>(Page);
-        Assert.Equal(Status.Finished, EndGameStatus.Obj._endStatus);
-    }
-
-    [Fact]
     public void ARoomFinishedInItsLastSecondIsFinished()
     {
         Walk("dddwwwww");

@@ -21,6 +21,7 @@ public class GameOverTests : PlayedRoom
     {
         WinFirstRoom();
         EndGameStatus end = EndGameStatus.Obj;
+        Assert.Equal(InternalGameManager.gameStatus.Finished, end._endStatus);
         Assert.NotNull(Drawn("Success!"));
         Assert.NotNull(Drawn("Time: " + end._time + " Steps: " + end._steps));
         // Room points (mrb 50), then a point a second, then a point a step taken off, with the
@@ -141,5 +142,7 @@ public class GameOverTests : PlayedRoom
         Assert.IsType<GameOverDialogPage>(Page);
         Assert.Contains("achievement achievement_zaawansowany_robot", SteamClient.Recorded);
         Assert.Contains("achievement achievement_robot_finalowy", SteamClient.Recorded);
+        // The search for the next closed room goes round to the start of the list.
+        Assert.NotNull(Drawn("Next room: Hot floor for 96 experience"));
     }
 }

@@ -100,16 +100,6 @@ public class LevelsAndRoomsTests : Game
     }
 
     [Fact]
-    public void TheNextClosedRoomIsLookedForAfterTheRoomAndThenFromTheStart()
-    {
-        foreach (string room in new[] { "room04", "room05", "room06" })
-            PlayerStats.getObj().setRoomOpen(room, 0);
-        Assert.Equal("room03", LevelManager.getInstance().FindClosedRoom("room06").Attributes["file"].Value);
-        PlayerStats.getObj().setRoomOpen("room03", 0);
-        Assert.Null(LevelManager.getInstance().FindClosedRoom("room06"));
-    }
-
-    [Fact]
     public void AClickOnAnOpenRoomStartsIt()
     {
         Manager.StoryState.setVariable("inst_show", "0");

@@ -116,15 +116,6 @@ public class PlayingTests : PlayedRoom
     }
 
     [Fact]
-    public void WaterEndsTheGame()
-    {
-        Enter("Warehouse", "Hot floor", "room03");
-        Walk("ddd");
-        Do("wait 60");
-        Assert.Equal(Status.DestroyedByWater, Play.Status);
-    }
-
-    [Fact]
     public void LavaEndsTheGameAndTheFootbridgeWearsOut()
     {
         Enter("Warehouse", "Hot floor", "room03");

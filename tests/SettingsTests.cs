@@ -8,7 +8,9 @@ public class SettingsTests : PlayedRoom
     void OpenSettings()
     {
         Click("Settings");
+        Assert.Null(Page);
         Assert.NotNull(GameObject.Find("CanvasSettings"));
+        Assert.False(Manager.GetComponent<GUIManager>().enabled);
     }
 
     [Fact]

@@ -52,15 +52,6 @@ public class StartMenuTests : Game
     }
 
     [Fact]
-    public void SettingsButtonOpensTheSettingsScreen()
-    {
-        Click("Settings");
-        Assert.Null(Page);
-        Assert.NotNull(GameObject.Find("CanvasSettings"));
-        Assert.False(Manager.GetComponent<GUIManager>().enabled);
-    }
-
-    [Fact]
     public void TheSteamLanguagePicksTheLocalisationWhenItHasAStringsFile()
     {
         System.Environment.SetEnvironmentVariable("STEAM_STANDIN_LANGUAGE", "polish");
