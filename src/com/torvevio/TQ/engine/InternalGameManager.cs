@@ -820,18 +820,28 @@ namespace com.torvevio.TQ.engine
 		}
 
 		/// <summary>
-		/// The idle robot plays its reminder once in its cell, placed as finishGame places the end
-		/// animation; evEndRemind puts the robot back. Only an action starts the wait again.
+		/// The idle robot plays its reminder once in its cell; evEndRemind puts the robot back. Only
+		/// an action starts the wait again.
 		/// </summary>
 		private void remind()
 		{
-			Sprite animSprite = _spritesHolder.CreateSpriteForRobot("grarobotremind", _gameState.Room.Scale);
+			animateInRobotCell(_spritesHolder.CreateSpriteForRobot("grarobotremind", _gameState.Room.Scale), evEndRemind);
+			_robotIsAnimated = true;
+		}
+
+		/// <summary>
+		/// Plays the animation once in place of the robot's cell, which becomes empty until the end
+		/// event.
+		/// </summary>
+		private void animateInRobotCell(Sprite animSprite, SpriteEffect.EffectEvent endEvent)
+		{
 			animSprite.SetPosition(GameState.RobotField.RobotXPosition, GameState.RobotField.RobotYPosition);
 			int oldFieldSpriteIndex = _spritesManager.getSpriteIndex(GameState.RobotField.FieldSprite);
 			GameState.TransformField(_spritesManager, GameState.RobotField, Field.FieldType.Puste);
+			// The sprite takes the robot cell's sprite index and goes into _freeObjects, so board
+			// scrolling moves it with the board.
 			_spritesManager.registerSpriteAtIndex(animSprite, oldFieldSpriteIndex, false);
-			_spritesManager.registerEffect(new AnimateOnceEffect(animSprite, null, evEndRemind, 0, -1));
-			_robotIsAnimated = true;
+			_spritesManager.registerEffect(new AnimateOnceEffect(animSprite, null, endEvent, 0, -1));
 			_freeObjects.Add(animSprite);
 		}
 
@@ -868,19 +878,9 @@ namespace com.torvevio.TQ.engine
 				}
 				if (animSprite != null)
 				{
-					animSprite.SetPosition(GameState.RobotField.RobotXPosition, GameState.RobotField.RobotYPosition);
-					int oldFieldSpriteIndex = _spritesManager.getSpriteIndex(GameState.RobotField.FieldSprite);
-					GameState.TransformField(_spritesManager, GameState.RobotField, Field.FieldType.Puste);
-					// The end sprite takes the robot cell's sprite index and goes into
-					// _freeObjects, so board scrolling moves it with the board.
-					_spritesManager.registerSpriteAtIndex(animSprite, oldFieldSpriteIndex, false);
-
-					SpriteEffect se = new AnimateOnceEffect(animSprite, null, evEndFinishAimation, 0, -1);
-
-					_spritesManager.registerEffect(se);
+					animateInRobotCell(animSprite, evEndFinishAimation);
 					_playingFinishAnimation = true;
 					Room.hideMovingObjects();
-					_freeObjects.Add(animSprite);
 				}
 			}
 

@@ -132,10 +132,8 @@ namespace com.torvevio.TQ.engine
 		{
 			if (level == -1 || GetRoomNodeByFileName(file, level) != null)
 				return level;
-			for (int l = 0; l < _levels.Count; l++)
-				if (GetRoomNodeByFileName(file, l) != null)
-					return l;
-			return level;
+			XmlNode room = GetRoomNodeByFileName(file, -1);
+			return room == null ? level : _levels.IndexOf(room.ParentNode);
 		}
 
 		/// <summary>
