@@ -545,7 +545,7 @@ public class GameManager : MonoBehaviour
 
                 // If the room name contains non-alphanumeric chars, strip them because some of those 
                 // might cause filesystem errors 
-                roomName = Regex.Replace(roomName, "[^A-Za-z0-9 _:-]", string.Empty);
+                roomName = Regex.Replace(roomName, "[^A-Za-z0-9 _-]", string.Empty);
 
                 if (!Directory.Exists(MainConsts.WORKSHOP_DIR))
                 {

@@ -56,7 +56,7 @@ public class MessageSystem : MonoBehaviour
 
         // Width-to-height ratio of the frame texture, used to keep the box in the texture's
         // proportions.
-        float screenMReapectWToH = _msgStyle.normal.background.width / _msgStyle.normal.background.height;
+        float screenMReapectWToH = (float)_msgStyle.normal.background.width / _msgStyle.normal.background.height;
         float ramkW;
         float ramkH;
 

@@ -81,7 +81,7 @@ public class ResolutionSettings
         Debug.LogWarning("resol 1a " + _resolutionW + "," + _resolutionH);
         // Applied only when it differs from the current resolution, to avoid a needless mode
         // switch.
-        if (_resolutionW != Screen.currentResolution.width || _resolutionH != Screen.currentResolution.height)
+        if (_resolutionW != Screen.width || _resolutionH != Screen.height)
         {
             Screen.SetResolution(_validResolutions[validIndex].width, _validResolutions[validIndex].height, Screen.fullScreen);
         }

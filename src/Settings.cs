@@ -73,9 +73,9 @@ public class Settings : MonoBehaviour
         // Selects the entry matching the current screen. If none matches it falls back to index 0.
         for (int i = 0; i < ResolutionSettings.getValidResolutions().Length; i++)
         {
-            if(ResolutionSettings.getValidResolutions()[i].width== Screen.currentResolution.width)
+            if(ResolutionSettings.getValidResolutions()[i].width== Screen.width)
             {
-                if (ResolutionSettings.getValidResolutions()[i].height == Screen.currentResolution.height)
+                if (ResolutionSettings.getValidResolutions()[i].height == Screen.height)
                 {
                     valueDr = i;
                 }
@@ -181,8 +181,8 @@ public class Settings : MonoBehaviour
 
         // The saved resolution is the one currently on screen, already applied by
         // onResolutionChange, not the dropdown value.
-        ResolutionSettings.setResolutionWidth(Screen.currentResolution.width);
-        ResolutionSettings.setResolutionHeight(Screen.currentResolution.height);
+        ResolutionSettings.setResolutionWidth(Screen.width);
+        ResolutionSettings.setResolutionHeight(Screen.height);
         Debug.LogWarning("resol 2 "+ Screen.currentResolution.width + ","+ Screen.currentResolution.height);
         SaveManager.getInstance().setIntKey("settings_screen_width", ResolutionSettings.width()); ;
         SaveManager.getInstance().setIntKey("settings_screen_height", ResolutionSettings.height()); ;
@@ -210,6 +210,7 @@ public class Settings : MonoBehaviour
         // Cancel rolls the screen back to the stored resolution, undoing any change already
         // applied from the dropdown.
         Screen.SetResolution(ResolutionSettings.width(), ResolutionSettings.height(), Screen.fullScreen);
+        _waitingForKey = false;
         SoundEffectsManager.getObj().playSound(SoundEffectsManager.KROK02);
         GetComponent<GameManager>().endSettings();
     }
@@ -285,31 +286,31 @@ public class Settings : MonoBehaviour
                 {
                     // A key already bound to another slot is rejected, so the four bindings stay
                     // distinct. The dialog then keeps waiting.
-                    if (GameObject.Find("TextLD").GetComponent<Text>().text != Input.inputString.ToUpper() &&
-                        GameObject.Find("TextLG").GetComponent<Text>().text != Input.inputString.ToUpper() &&
-                        GameObject.Find("TextPD").GetComponent<Text>().text != Input.inputString.ToUpper() &&
-                        GameObject.Find("TextPG").GetComponent<Text>().text != Input.inputString.ToUpper())
+                    if (GameObject.Find("TextLD").GetComponent<Text>().text != Input.inputString.Substring(0, 1).ToUpper() &&
+                        GameObject.Find("TextLG").GetComponent<Text>().text != Input.inputString.Substring(0, 1).ToUpper() &&
+                        GameObject.Find("TextPD").GetComponent<Text>().text != Input.inputString.Substring(0, 1).ToUpper() &&
+                        GameObject.Find("TextPG").GetComponent<Text>().text != Input.inputString.Substring(0, 1).ToUpper())
                     {
                         // Only one prompt is enabled at a time. The order only fixes the check
                         // sequence.
                         if (GameObject.Find("TextPGInfo").GetComponent<Text>().enabled==true)
                         {
-                            GameObject.Find("TextPG").GetComponent<Text>().text = Input.inputString.ToUpper();
+                            GameObject.Find("TextPG").GetComponent<Text>().text = Input.inputString.Substring(0, 1).ToUpper();
                         }
                         else
                             if (GameObject.Find("TextPDInfo").GetComponent<Text>().enabled == true)
                         {
-                            GameObject.Find("TextPD").GetComponent<Text>().text = Input.inputString.ToUpper();
+                            GameObject.Find("TextPD").GetComponent<Text>().text = Input.inputString.Substring(0, 1).ToUpper();
                         }
                         else
                             if (GameObject.Find("TextLGInfo").GetComponent<Text>().enabled == true)
                         {
-                            GameObject.Find("TextLG").GetComponent<Text>().text = Input.inputString.ToUpper();
+                            GameObject.Find("TextLG").GetComponent<Text>().text = Input.inputString.Substring(0, 1).ToUpper();
                         }
                         else
                             if (GameObject.Find("TextLDInfo").GetComponent<Text>().enabled == true)
                         {
-                            GameObject.Find("TextLD").GetComponent<Text>().text = Input.inputString.ToUpper();
+                            GameObject.Find("TextLD").GetComponent<Text>().text = Input.inputString.Substring(0, 1).ToUpper();
                         }
                         enterKeySelectMode(false);
                     }

@@ -21,12 +21,13 @@ public class ResolutionTests : Fresh
     [InlineData(1234, 567)]
     public void AnAbsentOrInvalidResolutionFallsBackToTheLastValidOne(int w, int h)
     {
-        Screen.SetResolution(1024, 768, true);
+        // In a window, whose size Unity's currentResolution doesn't give.
+        Screen.SetResolution(1024, 768, false);
         SaveManager.getInstance().setIntKey("settings_screen_width", w);
         SaveManager.getInstance().setIntKey("settings_screen_height", h);
 
         Assert.Equal(1920, ResolutionSettings.width());
         Assert.Equal(1080, ResolutionSettings.height());
-        Assert.Equal(1920, Screen.currentResolution.width);
+        Assert.Equal(1920, Screen.width);
     }
 }

@@ -74,6 +74,19 @@ public class SettingsTests : PlayedRoom
     }
 
     [Fact]
+    public void InAWindowSaveStoresTheChosenResolutionAndTheDialogShowsIt()
+    {
+        UnityEngine.Screen.fullScreen = false;
+        OpenSettings();
+        Do("set DropdownResolution 1", "press ButtonSave");
+        Assert.Equal(1280, SaveManager.getInstance().getIntKey("settings_screen_width"));
+        Assert.Equal(720, SaveManager.getInstance().getIntKey("settings_screen_height"));
+
+        OpenSettings();
+        Assert.Equal("1280:720", Ui<Dropdown>("DropdownResolution").captionText.text);
+    }
+
+    [Fact]
     public void CancelReturnsWithoutSavingAndPutsBackTheStoredResolution()
     {
         OpenSettings();

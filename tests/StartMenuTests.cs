@@ -1,4 +1,5 @@
 using com.torvevio.TQ;
+using Player;
 using UnityEngine;
 using Valve.Interop;
 using Xunit;
@@ -69,9 +70,15 @@ public class StartMenuTests : Game
         SteamClient.Running = false;
         try
         {
-            RestartGame();
+            // A frame texture of 1000x600 gives a box of the same proportions.
+            Do("quit");
+            Restart();
+            Manager = Scene.Build();
+            Manager.GetComponent<GUIManager>().rsHolder.textures[1] = new Texture2D(1000, 600, TextureFormat.RGBA32, false) { name = "ramkapom" };
+            Player = new Commands(Engine.Step);
             Do("wait 30");
-            Assert.NotNull(Drawn("Cannot initialize Steam API. Check if Steam client is working properly."));
+            DrawCall box = Drawn("Cannot initialize Steam API. Check if Steam client is working properly.");
+            Assert.Equal((900f, 540f), (box.rect.width, box.rect.height));
             Assert.Null(Drawn("Play"));
 
             Assert.EndsWith("quit\n", Click("buttonsmall"));

@@ -12,7 +12,7 @@ public class WorkshopTests : PlayedRoom
         string dir = Path.Combine(SteamClient.Folder, "workshop", id.ToString());
         Directory.CreateDirectory(dir);
         foreach (string f in files)
-            File.WriteAllText(Path.Combine(dir, f), f == "roomName.txt" ? "Ice cave!" : "2 1 0 0 10 60 0 0 0 0 0 0 0 0 0\n11 0 0 0  14 0 0 0\n");
+            File.WriteAllText(Path.Combine(dir, f), f == "roomName.txt" ? "Ice: cave!" : "2 1 0 0 10 60 0 0 0 0 0 0 0 0 0\n11 0 0 0  14 0 0 0\n");
     }
 
     string SyncAtStart()

@@ -313,9 +313,10 @@ namespace UnityEngine
         public static int height { get; private set; }
         public static bool fullScreen { get; set; }
 
+        /// <summary>In a window, the desktop's mode (the largest), as Unity gives it.</summary>
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height }; }
+            get { return fullScreen ? new Resolution { width = width, height = height } : resolutions[resolutions.Length - 1]; }
         }
 
         public static Resolution[] resolutions
