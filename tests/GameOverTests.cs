@@ -88,6 +88,37 @@ public class GameOverTests : PlayedRoom
         Assert.NotNull(Drawn("Level: Laboratory"));
     }
 
+    [Fact]
+    public void ANextRoomWithoutANumericCostOpensFreeAsItsButtonSays()
+    {
+        Enter("Warehouse", "First containers", "room01");
+        ((System.Xml.XmlElement)LevelManager.getInstance().GetRoomNode(0, 2)).SetAttribute("mrb", "");
+        Walk("dddwwwwww");
+        Do("wait 200");
+        int exp = PlayerStats.getObj().PlayersEXP;
+        NextRoom("Hot floor for 0");
+        Assert.Equal(0, PlayerStats.getObj().getRoomOpen("room03"));
+        Assert.Equal(exp, PlayerStats.getObj().PlayersEXP);
+    }
+
+    [Fact]
+    public void AResizeDuringTheCountRebuildsThePageAtTheNewSizeAndStillKeepsTheBestScore()
+    {
+        Enter("Warehouse", "First containers", "room01");
+        Walk("dddwwwwww");
+        while (!(Page is GameOverDialogPage))
+            Do("wait 1");
+        Do("wait 5");
+        Screen.SetResolution(1280, 720, true);
+        Page.onSizeChanged(1280, 720, 1920, 1080);
+        Do("wait 200");
+        Assert.Single(GUI.Drawn.FindAll(d => d.content == "backgreen"));
+        Assert.Equal(1280, Drawn("backgreen").rect.width);
+        Assert.NotNull(Drawn("Return"));
+        Assert.Equal(EndGameStatus.Obj._finalScore, PlayerStats.getObj().getBestScore("room01"));
+        Assert.Equal(EndGameStatus.Obj._finalScore, PlayerStats.getObj().PlayersEXP);
+    }
+
     void NextRoom(string offer)
     {
         // The label hangs from the bottom of the button.

@@ -30,6 +30,15 @@ public class LevelsAndRoomsTests : Game
     }
 
     [Fact]
+    public void TheBottomBarIsScaledAsTheTopBarOnTheLevelsAndRoomsPages()
+    {
+        Click("Play");
+        Assert.Equal(Drawn("topw").rect.width, Drawn("bottomw").rect.width);
+        Click("Warehouse");
+        Assert.Equal(Drawn("topw").rect.width, Drawn("bottomw").rect.width);
+    }
+
+    [Fact]
     public void ADragOnTheLevelsPageOpensNoLevelAndBackAndExitWork()
     {
         Click("Play");

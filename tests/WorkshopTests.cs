@@ -46,6 +46,18 @@ public class WorkshopTests : PlayedRoom
     }
 
     [Fact]
+    public void AWorkshopRoomWithoutARoomFileReturnsToTheRooms()
+    {
+        Item(100, "roomName.txt");
+        RestartGame();
+        Click("Play");
+        Click("Workshop rooms");
+        Click("Ice cave");
+        Assert.IsType<com.torvevio.TQ.RoomsDialogPage>(Page);
+        Assert.NotNull(Drawn("Level: Workshop rooms"));
+    }
+
+    [Fact]
     public void TheCloneDialogListsTheWorkshopRoomsAndPickingOneAddsItToTheEditor()
     {
         SyncAtStart();

@@ -689,7 +689,11 @@ namespace com.torvevio.TQ
         public override void onMouseOver(int x, int y)
         {
             // The save and cancel buttons are highlighted under the pointer and shown at full
-            // alpha (255) otherwise.
+            // alpha (255) otherwise. Without a room they were not created.
+            if (_gameManager.GameState.Room == null)
+            {
+                return;
+            }
             if (_editorSaveButton.contains(x, y))
             {
                 _editorSaveButton.Alpha = MainConsts.HIGHLIGHTED_GUI_ALPHA;

@@ -120,7 +120,7 @@ public class GameDialogPage : DialogPage
 		if (_gameManager.GameState.Room == null)
 		{
 			//nie udalo sie zainicjalizowa pokoju gracza- wyjscie z gry
-			exitPressed();
+			exitBtnPressed();
 			return;
 		}
 

@@ -92,11 +92,17 @@ namespace com.torvevio.TQ
 
 		public override void onSizeChanged(int w, int h, int oldw, int oldh)
 		{
+			base.onSizeChanged(w, h, oldw, oldh);
+			unloadGraphics();
+			// The best score and level achievements come when a count-up ends, so a count-up cut
+			// short here leaves them to the new one.
+			bool runAgain = _runAgain || !(_countingTime || _countingSteps);
 			Init();
-			// Marks the rebuild as a re-run, so the guarded steps below skip achievements and
-			// best-score saving. A resize therefore never awards the same result twice.
+			// Marks the rebuild as a re-run, so the guarded steps below skip what the first build
+			// awarded. A resize therefore never awards the same result twice.
 			_runAgain = true;
 			refreshContent();
+			_runAgain = runAgain;
 		}
 
 		public override void refreshContent()
@@ -144,7 +150,7 @@ namespace com.torvevio.TQ
 				msgdiff = AndroidStringsReader.GetString("gameOverWater2");
 				titleMessage = AndroidStringsReader.GetString("failureString");
 				_useGreenBack = false;
-				if (!_runAgain) { message = msgdiff; }
+				message = msgdiff;
 			}
 
 			loadBackground();
@@ -575,8 +581,7 @@ namespace com.torvevio.TQ
 					nextRoomBtn.SetPosition((int) (WINDOW_WIDTH*0.525), LINE_START + LINE_MOVE*11);
 					_spritesManager.registerSprite(nextRoomBtn, false, false);
 					SpritePathText textsprite = AddMsgSpriteInternal(string.Format(AndroidStringsReader.GetString("gameOverGoToNextRoom"), LevelManager.GetRoomName(nextRoom), neededExp), nextRoomBtn.XPos + (int) (nextRoomBtn.Width*0.12), nextRoomBtn.YPos + (int) (nextRoomBtn.Height*0.99), Color.black, -5, (int) (nextRoomBtn.Height*0.17));
-					// The handler gets the cost, but it computes the cost again from the node when
-					// clicked.
+					// The handler gets the cost and takes it when clicked.
 					nextRoomBtn.onClick = new ClickEventAnonymousInnerClassHelper(this, neededExp);
 				}
 			}
@@ -740,13 +745,12 @@ namespace com.torvevio.TQ
 
             /// <summary>
             /// Opening the room at 0 stars and taking the experience both happen before the room
-            /// starts. The cost is read from the node again, not from the stored field.
+            /// starts. The cost taken is the one the button shows.
             /// </summary>
             public void onClick(Sprite aSprite)
             {
                 SoundEffectsManager.getObj().playSound(SoundEffectsManager.KROK02);
                 string newFileName = outerInstance.nextRoom.Attributes["file"].Value;
-                int neededExp = (int)Math.Round(LevelManager.ROOMCOST * Convert.ToInt32(outerInstance.nextRoom.Attributes["mrb"].Value));
                 PlayerStats.getObj().setRoomOpen(newFileName, 0);
                 PlayerStats.getObj().addEXP(-neededExp);
                 outerInstance.startRoom(newFileName);

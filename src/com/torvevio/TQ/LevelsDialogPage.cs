@@ -58,6 +58,7 @@ namespace com.torvevio.TQ
 			_topSpr = null;
 			_licznikSpr = null;
 			_licznikTxtSpr = null;
+			_backButton = null;
 
 			_framesTemplates = new Dictionary<string, SpriteTemplate>();
 			_frameSprites = new List<Sprite>();
@@ -164,7 +165,7 @@ namespace com.torvevio.TQ
 			if (_bottomSpr == null)
 			{
 				_bottomSpr = _spritesTemplates.CreateSpriteByTemplateByID("bottomw");
-				_bottomSpr.Scale = (int)System.Math.Ceiling(_topSpr.Scale * globalScaleFactor);
+				_bottomSpr.Scale = (int)System.Math.Ceiling(_bottomSpr.Scale * globalScaleFactor);
 				_bottomSpr.SetPosition(0, WINDOW_HEIGHT - _bottomSpr.Height);
 				_spritesManager.registerSprite(_bottomSpr, false, false);
 			}
@@ -176,7 +177,7 @@ namespace com.torvevio.TQ
 				// Places the counter so its right edge sits at 80% of the window width, using the
 				// width before rescaling.
 				_licznikSpr.SetPosition((int)(0.8 * WINDOW_WIDTH) - _licznikSpr.Width, 0);
-				_licznikSpr.Scale = (int)System.Math.Ceiling(_topSpr.Scale * globalScaleFactor);
+				_licznikSpr.Scale = (int)System.Math.Ceiling(_licznikSpr.Scale * globalScaleFactor);
 				_licznikTxtSpr = new SpritePathText();
 				_licznikTxtSpr.setParams(new Color(1f, .785f, .055f), _theFont, (int)(_licznikSpr.Width * 0.05));
 				_licznikTxtSpr.Text = AndroidStringsReader.GetString("info_levels");
@@ -191,7 +192,7 @@ namespace com.torvevio.TQ
 			{
 				_backButton = _spritesTemplates.CreateSpriteByTemplateByID("buttonsmall");
 				_backButton.SetPosition((int)(WINDOW_WIDTH * 0.01), (int)(WINDOW_HEIGHT * 0.02));
-				_backButton.Scale = (int)System.Math.Ceiling(_topSpr.Scale * globalScaleFactor / 3);
+				_backButton.Scale = (int)System.Math.Ceiling(_backButton.Scale * globalScaleFactor / 3);
 				_backTxtButton = new SpriteText();
 				_backTxtButton.setParams(Color.black, _theFont, (int)(_licznikSpr.Width * 0.05));
 				_backTxtButton.Text = AndroidStringsReader.GetString("menu_back");
@@ -212,6 +213,10 @@ namespace com.torvevio.TQ
 			_backButton.Visible = true;
 			_backTxtButton.Visible = true;
 
+			if (_exitTexture != null)
+			{
+				_spritesManager.unregisterSprite(_exitTexture);
+			}
 			_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
 			_exitTexture.SetPosition(WINDOW_WIDTH - _exitTexture.Width - 5, 5);
 			_exitTexture.set_onClick(new ClickEventAnonymousInnerClassHelper4(this));
@@ -249,7 +254,7 @@ namespace com.torvevio.TQ
 		{
 			SpriteText res = new SpriteText();
 			res.setParams(Color.white, _theFont, (int)(frameHeight * 0.08));
-			res.set_MaxWidth((int)(frameHeight * 0.9));
+			res.set_MaxWidth((int)(frameWidth * 0.9));
 			res.set_LineHeight((int)(frameHeight * 0.08));
 			_spritesManager.registerSprite(res, false, false);
 			res.Text = text;

@@ -60,7 +60,7 @@ namespace com.torvevio.TQ
 		{
 			_currentDialogPage = null;
 
-			_gsp = null;
+			_gsp = new GeneralSpritesPanel();
 			WINDOW_HEIGHT = 0;
 			WINDOW_WIDTH = 0;
 			_levelIndex = 0;
@@ -301,7 +301,10 @@ namespace com.torvevio.TQ
 				{
 					outerInstance.initDialogPage();
 				}
-				outerInstance._currentDialogPage.onSizeChanged(w, h, oldw, oldh);
+				if (outerInstance._currentDialogPage != null)
+				{
+					outerInstance._currentDialogPage.onSizeChanged(w, h, oldw, oldh);
+				}
 				outerInstance.refreshContent();
 			}
 		}

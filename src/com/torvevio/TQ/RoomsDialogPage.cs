@@ -88,6 +88,9 @@ namespace com.torvevio.TQ
             _bottomSpr = null;
             _topSpr = null;
             _licznikSpr = null;
+            _licznikSpr2 = null;
+            _backButton = null;
+            _levelsButton = null;
             this._frameTmpl = null;
             _expSprite = null;
             _expSpriteTitle = null;
@@ -290,7 +293,7 @@ namespace com.torvevio.TQ
 			if (_bottomSpr == null)
 			{
 				_bottomSpr = _spritesTemplates.CreateSpriteByTemplateByID("bottomw");
-				_bottomSpr.Scale = (int)System.Math.Ceiling(_topSpr.Scale * scale);
+				_bottomSpr.Scale = (int)System.Math.Ceiling(_bottomSpr.Scale * scale);
 				_bottomSpr.SetPosition(0, WINDOW_HEIGHT - _bottomSpr.Height);
 				_spritesManager.registerSprite(_bottomSpr, false, false);
 			}
@@ -306,7 +309,7 @@ namespace com.torvevio.TQ
 			{
 				_licznikSpr = _spritesTemplates.CreateSpriteByTemplateByID("poziomylicznik");
 				_licznikSpr.SetPosition((int)(0.55 * WINDOW_WIDTH) - _licznikSpr.Width, 0);
-				_licznikSpr.Scale = (int) System.Math.Ceiling(_topSpr.Scale * scale);
+				_licznikSpr.Scale = (int) System.Math.Ceiling(_licznikSpr.Scale * scale);
 				_licznikTxtSpr = new SpritePathText();
 				_licznikTxtSpr.setParams(new Color(1f, 0.785f, 0.055f), _theFont, (int)(_licznikSpr.Width * 0.05));
 				_licznikTxtSpr.Text = AndroidStringsReader.GetString("txt_lev") + LevelManager.getInstance().getLevelName(_levelIndex);
@@ -327,7 +330,7 @@ namespace com.torvevio.TQ
 			{
 				_licznikSpr2 = _spritesTemplates.CreateSpriteByTemplateByID("poziomylicznik");
 				_licznikSpr2.SetPosition((int)(0.95 * WINDOW_WIDTH) - _licznikSpr.Width, 0);
-				_licznikSpr2.Scale = (int)System.Math.Ceiling(_topSpr.Scale * scale);
+				_licznikSpr2.Scale = (int)System.Math.Ceiling(_licznikSpr2.Scale * scale);
 			}
 			else
 			{
@@ -339,7 +342,7 @@ namespace com.torvevio.TQ
 			{
 				_backButton = _spritesTemplates.CreateSpriteByTemplateByID("buttonsmall");
 				_backButton.SetPosition((int)(WINDOW_WIDTH * 0.01), (int)(WINDOW_HEIGHT * 0.02));
-				_backButton.Scale = (int) System.Math.Ceiling(_topSpr.Scale * scale / 3);
+				_backButton.Scale = (int) System.Math.Ceiling(_backButton.Scale * scale / 3);
 				_backTxtButton = new SpriteText();
 				_backTxtButton.setParams(Color.black, _theFont, (int)(_licznikSpr.Width * 0.05));
 				_backTxtButton.Text = AndroidStringsReader.GetString("menu_back");
@@ -360,7 +363,7 @@ namespace com.torvevio.TQ
 			{
 				_levelsButton = _spritesTemplates.CreateSpriteByTemplateByID("buttonsmall");
 				_levelsButton.SetPosition(_backButton.XPos + _backButton.Width + (int)(WINDOW_WIDTH * 0.01), (int)(WINDOW_HEIGHT * 0.02));
-				_levelsButton.Scale = (int)System.Math.Ceiling(_topSpr.Scale * scale / 3); 
+				_levelsButton.Scale = (int)System.Math.Ceiling(_levelsButton.Scale * scale / 3); 
 				
 				_levelsTxtButton = new SpriteText();
 				_levelsTxtButton.setParams(Color.black, _theFont, (int)(_licznikSpr.Width * 0.05));
@@ -379,7 +382,11 @@ namespace com.torvevio.TQ
 			_levelsButton.Visible = true;
 			_levelsTxtButton.Visible = true;
 			
-			// The exit sprite is created and registered again on every refresh.
+			// The exit sprite is created and registered again on every refresh, in place of the old one.
+			if (_exitTexture != null)
+			{
+				_spritesManager.unregisterSprite(_exitTexture);
+			}
 			_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
 			_exitTexture.SetPosition(WINDOW_WIDTH - _exitTexture.Width - 5, 5);
             _exitTexture.onClick = new ExitGameClickEvent(this);
