@@ -325,6 +325,8 @@ namespace com.torvevio.TQ.engine
 				_selectionSprite.Visible = false;
 				_spritesManager.unregisterSprite( _selectedBonus );
 				_selectedBonus = null;
+				if( _barShift > 0 && ( _barShift + _barsnum ) > _bonuses.Count )
+				   _barShift --;
 				RepositionBonuses();
 			}
 		  }

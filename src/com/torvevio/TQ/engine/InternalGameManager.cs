@@ -667,12 +667,12 @@ namespace com.torvevio.TQ.engine
 						}
 						// The loaded snapshot itself is dropped: slot moveShift+1 becomes slot 0.
 						// With moveShift 3 and a full ring, slots 4..20 move to 0..16, and the
-						// loop below clears slots 18..20.
+						// loop below clears slots 17..20.
 						for (int ch = moveShift + 1; ch < MAXUNDO; ch++)
 						{
 							_prevStates[ch - moveShift - 1] = _prevStates[ch];
 						}
-						for (int ch = MAXUNDO - 1; ch >= MAXUNDO - moveShift; ch--)
+						for (int ch = MAXUNDO - 1; ch >= MAXUNDO - moveShift - 1; ch--)
 						{
 							_prevStates[ch] = null;
 						}
@@ -991,12 +991,13 @@ namespace com.torvevio.TQ.engine
 		}
 
 		/// <summary>
-		/// Restarts the timers of every lit bomb and dynamite on the board. Existing bomb effects
-		/// are removed first so a bomb does not get two.
+		/// Restarts the timers of every lit bomb and dynamite on the board. Existing bomb and
+		/// dynamite effects are removed first so neither gets two.
 		/// </summary>
 		private void FireBombsAgain()
 		{
 			_spritesManager.unRegisterEffectsWithEvent(evExplodeBomb);
+			_spritesManager.unRegisterEffectsWithEvent(evExplodeDynamite);
 			for (int r = 0; r < Room.RowsNum; r++)
 			{
 				for (int c = 0; c < Room.ColsNum; c++)

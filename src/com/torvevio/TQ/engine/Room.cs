@@ -623,8 +623,8 @@ namespace com.torvevio.TQ.engine
 			Texture2D img = new Texture2D(w, h, TextureFormat.RGBA32, false);
 			for(int r=0; r<_rows; r++) {
 				for(int c=0; c<_cols; c++) {
-					_fields[r][c].GroundSprite.DrawToBitmap(img, r * _actualFieldWidth, c * _actualFieldWidth);
-					_fields[r][c].FieldSprite.DrawToBitmap(img, r * _actualFieldWidth, c * _actualFieldWidth);
+					_fields[r][c].GroundSprite.DrawToBitmap(img, r * _actualFieldWidth, c * _actualFieldHeight);
+					_fields[r][c].FieldSprite.DrawToBitmap(img, r * _actualFieldWidth, c * _actualFieldHeight);
 				}
 			}
 			img.Apply();
