@@ -1,3 +1,5 @@
+using System.Linq;
+using com.torvevio.gameUtils;
 using com.torvevio.TQ;
 using com.torvevio.TQ.engine;
 using UnityEngine;
@@ -64,6 +66,23 @@ public class InstructionsTests : PlayedRoom
         Do("wait 20");
         Click("pg2d");
         Assert.Equal(y, Drawn("Walls and more").rect.y);
+    }
+
+    [Fact]
+    public void AWordWiderThanTheLineHasALineOfItsOwn()
+    {
+        // Each character is 10 wide at size 20, so a line holds 10 characters.
+        SpriteText text = new SpriteText(string.Empty, Color.white, null, 20);
+        text.set_MaxWidth(100);
+        foreach (var (words, lines) in new[] {
+            ("Unbelievably long words wrap", new[] { "Unbelievably", "long words", "wrap" }),
+            ("Unbelievably", new[] { "Unbelievably" }) })
+        {
+            text.Text = words;
+            GUI.Drawn.Clear();
+            text.Draw(null, 1920, 1080);
+            Assert.Equal(lines, GUI.Drawn.Select(d => d.content));
+        }
     }
 
     [Fact]

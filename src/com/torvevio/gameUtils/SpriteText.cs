@@ -112,10 +112,8 @@ namespace com.torvevio.gameUtils {
 			if(_maxWidth > 0) {
 				string aWord = tryToWordBreak(_text);
 				// The call adds every full line to the list itself and returns only the last part,
-				// which is appended here.
-				if(aWord!=null) {
-					_words.Add(aWord);
-				}
+				// which is appended here; null, when no space gave a fitting line, keeps the text whole.
+				_words.Add(aWord ?? _text);
 				_textSize.x = 0;
 				_textSize.y = 0;
 				for(int i=0; i<_words.Count; i++) {
@@ -148,14 +146,14 @@ namespace com.torvevio.gameUtils {
 						pos = wholeText.LastIndexOf(" ", pos-1, StringComparison.Ordinal);
 					}
 				}
-				// An empty part means no space gave a fitting line, so null is returned and that
-				// text is dropped.
+				// An empty part means no space gave a fitting line, so null is returned and the
+				// caller keeps that text as one line.
 				if(!aSubstr.Equals(string.Empty)) {
 					_words.Add(aSubstr);
 					if(pos == -1) {
-						// With no space left, the cut is placed at where the fitting part occurs
-						// in the text.
-						pos = wholeText.LastIndexOf(aSubstr, StringComparison.Ordinal);
+						// With no space left, the part is the first word alone, too wide; the cut
+						// is placed at the space after it.
+						pos = aSubstr.Length;
 					}
 					wholeText = wholeText.Substring(pos+1);
 					string aResult2 = tryToWordBreak(wholeText);

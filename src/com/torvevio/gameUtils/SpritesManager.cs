@@ -61,8 +61,9 @@ namespace com.torvevio.gameUtils {
 					aWrapper.immutable = immutable;
 					_spritesToLateRegister.Add(aWrapper);
 				} else {
+					int count = _registeredSprites.Count;
 					RegisterSpriteInternal(aSprite, index, immutable);
-					if (drawingPriority) {
+					if (drawingPriority && _registeredSprites.Count > count) {
 						//New priority sprite added...
 						_lastPrioritySprite++;
 					}
@@ -226,8 +227,11 @@ namespace com.torvevio.gameUtils {
 			{
 				int index = getSpriteIndex(_aSprite);
 				// Unregistering hides the sprite, so visibility is set again after it is put back
-				// at its old index.
-				unregisterSprite(_aSprite);
+				// at its old index. During a tick the queued unregister would run after the queued
+				// register, so the sprite then stays where it is.
+				if (!_stopRegisteringSprites) {
+					unregisterSprite(_aSprite);
+				}
 				// If the sprite was not registered the index is -1, so it is not added to the draw
 				// list.
 				registerSpriteAtIndex(_aSprite, index, immutable);
@@ -338,13 +342,16 @@ namespace com.torvevio.gameUtils {
 
 		public virtual void unregisterAllSprites() {
 			// While the flag is set, every unregister is queued, so the list is not changed during
-			// the loop.
+			// the loop. Called during a tick, the tick keeps its flag and applies the queue itself.
+			bool inTick = _stopRegisteringSprites;
 			_stopRegisteringSprites = true;
 			foreach (Sprite aSprite in _registeredSprites) {
 				unregisterSprite(aSprite);
 			}
-			_stopRegisteringSprites = false;
-			HandleLateRegisters();
+			_stopRegisteringSprites = inTick;
+			if (!inTick && !_stopRegisteringEffects) {
+				HandleLateRegisters();
+			}
 		}
 
 

@@ -119,7 +119,7 @@ namespace com.torvevio.gameUtils {
 							SoundEffectsManager.getObj().playSound(SoundEffectsManager.KROK02);
 							// Without a stored variable, the new state is the opposite of the
 							// shown frame; frame 0 means "1".
-							string newState = (aSprite.CurrFrame == 0) ? "1" : "0";
+							string newState = (aSprite.CurrFrame == 0) ? "0" : "1";
 							if (aEntry.get_changeVariable() != null && outerInstance._storyState.getVariable(aEntry.get_changeVariable())!=null) {
 								// A stored variable decides over the shown frame, so the box stays
 								// in step with saved state.

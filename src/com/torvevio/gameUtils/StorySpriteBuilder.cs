@@ -140,8 +140,8 @@ namespace com.torvevio.gameUtils
                     if (sprite.Width > _innerWindowWidth)
                     {
                         // An over-wide image is shrunk to fit. For example, window 900 and sprite
-                        // width 1200 give Scale 75.
-                        sprite.Scale = (int)Math.Floor((100f * _innerWindowWidth / sprite.Width));
+                        // width 1200 at Scale 100 give Scale 75.
+                        sprite.Scale = (int)Math.Floor((1f * sprite.Scale * _innerWindowWidth / sprite.Width));
                     }
                 }
             }
