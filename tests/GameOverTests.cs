@@ -106,8 +106,9 @@ public class GameOverTests : PlayedRoom
     {
         Enter("Warehouse", "First containers", "room01");
         Walk("dddwwwwww");
-        while (!(Page is GameOverDialogPage))
+        for (int i = 0; i < 200 && !(Page is GameOverDialogPage); i++)
             Do("wait 1");
+        Assert.IsType<GameOverDialogPage>(Page);
         Do("wait 5");
         Screen.SetResolution(1280, 720, true);
         Page.onSizeChanged(1280, 720, 1920, 1080);
