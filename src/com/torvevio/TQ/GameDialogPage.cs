@@ -167,14 +167,14 @@ public class GameDialogPage : DialogPage
 
 		_restartSureTxt.Text = AndroidStringsReader.GetString("restart_game");
 
-		_backSureBtn.set_onClick(new ClickEventAnonymousInnerClassHelper(this));
-		_backSureTxt.set_onClick(new ClickEventAnonymousInnerClassHelper(this));
+		_backSureBtn.set_onClick(new BackSureClickEvent(this));
+		_backSureTxt.set_onClick(new BackSureClickEvent(this));
 
-		_exitSureBtn.set_onClick(new ClickEventAnonymousInnerClassHelper2(this));
-		_exitSureTxt.set_onClick(new ClickEventAnonymousInnerClassHelper2(this));
+		_exitSureBtn.set_onClick(new ExitSureClickEvent(this));
+		_exitSureTxt.set_onClick(new ExitSureClickEvent(this));
 
-		_restartSureBtn.set_onClick(new ClickEventAnonymousInnerClassHelper3(this));
-		_restartSureTxt.set_onClick(new ClickEventAnonymousInnerClassHelper3(this));
+		_restartSureBtn.set_onClick(new RestartSureClickEvent(this));
+		_restartSureTxt.set_onClick(new RestartSureClickEvent(this));
 
 		// The restart and exit confirmation buttons share the screen centre, because only one of
 		// them is shown at a time.
@@ -223,7 +223,7 @@ public class GameDialogPage : DialogPage
 				}
 				if (_frame == null && ((GameManager)_parent).StoryState.getVariable("inst_show").Equals("1"))
 				{
-					StoryFrame.FrameFinishedEvent @event = new FrameFinishedEventAnonymousInnerClassHelper(this);
+					StoryFrame.FrameFinishedEvent @event = new InstructionFrameFinishedEvent(this);
 
 					((GameManager)_parent).StoryState.setVariable("is_main_inst", "0");
 					((GameManager)_parent).StoryState.setVariable("not_main_inst", "1");
@@ -238,11 +238,11 @@ public class GameDialogPage : DialogPage
 	/// Clearing _frame when the frame finishes lets keys, dragging, the timer and the top buttons
 	/// work again.
 	/// </summary>
-	private class FrameFinishedEventAnonymousInnerClassHelper : StoryFrame.FrameFinishedEvent
+	private class InstructionFrameFinishedEvent : StoryFrame.FrameFinishedEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public FrameFinishedEventAnonymousInnerClassHelper(GameDialogPage outerInstance)
+		public InstructionFrameFinishedEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}
@@ -766,8 +766,8 @@ public class GameDialogPage : DialogPage
 	public virtual void spriteEvents()
 	{
 		// Handlers are attached again on every set3DMode call, replacing the previous ones.
-		_exitButton.set_onClick(new ClickEventAnonymousInnerClassHelper5(this));
-		_restartButton.set_onClick(new ClickEventAnonymousInnerClassHelper6(this));
+		_exitButton.set_onClick(new ExitButtonClickEvent(this));
+		_restartButton.set_onClick(new RestartButtonClickEvent(this));
 
 	}
 
@@ -822,11 +822,11 @@ public class GameDialogPage : DialogPage
 	}
 
 
-	private class ClickEventAnonymousInnerClassHelper5 : Sprite.ClickEvent
+	private class ExitButtonClickEvent : Sprite.ClickEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public ClickEventAnonymousInnerClassHelper5(GameDialogPage outerInstance)
+		public ExitButtonClickEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}
@@ -841,11 +841,11 @@ public class GameDialogPage : DialogPage
 			}
 		}
 	}
-private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
+private class BackSureClickEvent : Sprite.ClickEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public ClickEventAnonymousInnerClassHelper(GameDialogPage outerInstance)
+		public BackSureClickEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}
@@ -857,11 +857,11 @@ private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
 		}
 	}
 
-	private class ClickEventAnonymousInnerClassHelper2 : Sprite.ClickEvent
+	private class ExitSureClickEvent : Sprite.ClickEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public ClickEventAnonymousInnerClassHelper2(GameDialogPage outerInstance)
+		public ExitSureClickEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}
@@ -873,11 +873,11 @@ private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
 		}
 	}
 
-	private class ClickEventAnonymousInnerClassHelper3 : Sprite.ClickEvent
+	private class RestartSureClickEvent : Sprite.ClickEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public ClickEventAnonymousInnerClassHelper3(GameDialogPage outerInstance)
+		public RestartSureClickEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}
@@ -890,11 +890,11 @@ private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
 	}
 
 
-	private class ClickEventAnonymousInnerClassHelper6 : Sprite.ClickEvent
+	private class RestartButtonClickEvent : Sprite.ClickEvent
 	{
 		private readonly GameDialogPage outerInstance;
 
-		public ClickEventAnonymousInnerClassHelper6(GameDialogPage outerInstance)
+		public RestartButtonClickEvent(GameDialogPage outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}

@@ -582,7 +582,7 @@ namespace com.torvevio.TQ
 					_spritesManager.registerSprite(nextRoomBtn, false, false);
 					SpritePathText textsprite = AddMsgSpriteInternal(string.Format(AndroidStringsReader.GetString("gameOverGoToNextRoom"), LevelManager.GetRoomName(nextRoom), neededExp), nextRoomBtn.XPos + (int) (nextRoomBtn.Width*0.12), nextRoomBtn.YPos + (int) (nextRoomBtn.Height*0.99), Color.black, -5, (int) (nextRoomBtn.Height*0.17));
 					// The handler gets the cost and takes it when clicked.
-					nextRoomBtn.onClick = new ClickEventAnonymousInnerClassHelper(this, neededExp);
+					nextRoomBtn.onClick = new NextRoomClickEvent(this, neededExp);
 				}
 			}
 		}
@@ -599,7 +599,7 @@ namespace com.torvevio.TQ
 			backBtn.SetPosition((int) (WINDOW_WIDTH*0.04), LINE_START + LINE_MOVE*13);
 			_spritesManager.registerSprite(backBtn, false, false);
 			AddMsgSpriteInternal(AndroidStringsReader.GetString("gameOverReturn"), backBtn.XPos + (int) (backBtn.Width*0.13), backBtn.YPos + (int) (backBtn.Height*0.54), Color.black, -5, (int) (backBtn.Height*0.17));
-			backBtn.onClick = new ClickEventAnonymousInnerClassHelper2(this);
+			backBtn.onClick = new BackClickEvent(this);
 			template = _spriteHolder.GetTemplateByID("button2");
 			againBtn = new SpriteNotAnimated(template);
 			againBtn.Scale = (int) Math.Ceiling(againBtn.Scale*0.4f*Screen.width/againBtn.Width);
@@ -607,7 +607,7 @@ namespace com.torvevio.TQ
 			_spritesManager.registerSprite(againBtn, false, false);
 			AddMsgSpriteInternal(AndroidStringsReader.GetString("gameOverAgain"), againBtn.XPos + (int)(againBtn.Width * 0.12), againBtn.YPos + (int)(againBtn.Height * 0.52), Color.black, -5, (int)(againBtn.Height * 0.17));
 
-			againBtn.onClick = new ClickEventAnonymousInnerClassHelper3(this);
+			againBtn.onClick = new AgainClickEvent(this);
 		}
 
 		private void createAdditionalInfo(string text)
@@ -622,7 +622,7 @@ namespace com.torvevio.TQ
 			_fakeSteamSpr = new SpriteNotAnimated(_spriteHolder.GetTemplateByID("empty"));
 			_fakeSteamSpr.SetPosition(nextLvlDesc.XPos, nextLvlDesc.YPos);
 			_spritesManager.registerSprite(_fakeSteamSpr, false, false);
-			_fakeSteamSpr.onClick = new ClickEventAnonymousInnerClassHelper4(this);
+			_fakeSteamSpr.onClick = new SteamLinkClickEvent(this);
 		}
 
 		/// <summary>
@@ -730,14 +730,14 @@ namespace com.torvevio.TQ
 		}
 
 
-        private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
+        private class NextRoomClickEvent : Sprite.ClickEvent
         {
 
             private readonly GameOverDialogPage outerInstance;
 
             private int neededExp;
 
-            public ClickEventAnonymousInnerClassHelper(GameOverDialogPage outerInstance, int neededExp)
+            public NextRoomClickEvent(GameOverDialogPage outerInstance, int neededExp)
             {
                 this.outerInstance = outerInstance;
                 this.neededExp = neededExp;
@@ -757,12 +757,12 @@ namespace com.torvevio.TQ
             }
         }
 
-        private class ClickEventAnonymousInnerClassHelper2 : Sprite.ClickEvent
+        private class BackClickEvent : Sprite.ClickEvent
         {
 
             private readonly GameOverDialogPage outerInstance;
 
-            public ClickEventAnonymousInnerClassHelper2(GameOverDialogPage outerInstance)
+            public BackClickEvent(GameOverDialogPage outerInstance)
             {
                 this.outerInstance = outerInstance;
             }
@@ -786,12 +786,12 @@ namespace com.torvevio.TQ
             }
         }
 
-        private class ClickEventAnonymousInnerClassHelper3 : Sprite.ClickEvent
+        private class AgainClickEvent : Sprite.ClickEvent
         {
 
             private readonly GameOverDialogPage outerInstance;
 
-            public ClickEventAnonymousInnerClassHelper3(GameOverDialogPage outerInstance)
+            public AgainClickEvent(GameOverDialogPage outerInstance)
             {
                 this.outerInstance = outerInstance;
             }
@@ -803,11 +803,11 @@ namespace com.torvevio.TQ
             }
         }
 
-        private class ClickEventAnonymousInnerClassHelper4 : Sprite.ClickEvent
+        private class SteamLinkClickEvent : Sprite.ClickEvent
         {
             private readonly GameOverDialogPage outerInstance;
 
-            public ClickEventAnonymousInnerClassHelper4(GameOverDialogPage outerInstance)
+            public SteamLinkClickEvent(GameOverDialogPage outerInstance)
             {
                 this.outerInstance = outerInstance;
             }

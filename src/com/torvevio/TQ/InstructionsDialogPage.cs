@@ -43,7 +43,7 @@ namespace com.torvevio.TQ
 			lock (_spritesManager)
 			{
 				loadBackground();
-				StoryFrame.FrameFinishedEvent frame_completed = new FrameFinishedEventAnonymousInnerClassHelper(this);
+				StoryFrame.FrameFinishedEvent frame_completed = new InstructionEndEvent(this);
 
 				((GameManager)_parent).StoryState.setVariable("is_main_inst", "1");
 				((GameManager)_parent).StoryState.setVariable("not_main_inst", "0");
@@ -131,11 +131,11 @@ namespace com.torvevio.TQ
 				_frame.onMouseOver(x, y);
 		}
 
-		private class FrameFinishedEventAnonymousInnerClassHelper : StoryFrame.FrameFinishedEvent
+		private class InstructionEndEvent : StoryFrame.FrameFinishedEvent
 		{
 			private readonly InstructionsDialogPage outerInstance;
 
-			public FrameFinishedEventAnonymousInnerClassHelper(InstructionsDialogPage outerInstance)
+			public InstructionEndEvent(InstructionsDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}

@@ -116,7 +116,7 @@ namespace com.torvevio.TQ
 						string bmpId = lm.getLevelBmp(i);
 						Sprite spr = LoadFrameSprite(bmpId);
 						spr.set_Tag(i);
-						spr.set_onClick(new ClickEventAnonymousInnerClassHelper(this));
+						spr.set_onClick(new LevelFrameClickEvent(this));
 						spr.Scale = (int)(_topSpr.Scale * 0.77f);
 						// Spacing leaves room for five frames and six gaps across the window. For
 						// example, width 1000 and frame width 150 give (1000 - 750) / 6 = 41.
@@ -199,8 +199,8 @@ namespace com.torvevio.TQ
 				// Centres the label on the button both ways.
 				_backTxtButton.SetPosition(_backButton.XPos + (_backButton.Width - _backTxtButton.TextSize.x) / 2,
 					_backButton.YPos + (_backButton.Height - _backTxtButton.TextSize.y) / 2);
-				_backButton.set_onClick(new ClickEventAnonymousInnerClassHelper5(this));
-				_backTxtButton.set_onClick(new ClickEventAnonymousInnerClassHelper5(this));
+				_backButton.set_onClick(new BackToStartMenuClickEvent(this));
+				_backTxtButton.set_onClick(new BackToStartMenuClickEvent(this));
 			}
 			else
 			{
@@ -219,7 +219,7 @@ namespace com.torvevio.TQ
 			}
 			_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
 			_exitTexture.SetPosition(WINDOW_WIDTH - _exitTexture.Width - 5, 5);
-			_exitTexture.set_onClick(new ClickEventAnonymousInnerClassHelper4(this));
+			_exitTexture.set_onClick(new ExitGameClickEvent(this));
 			_spritesManager.registerSprite(_exitTexture, false, true);
 		}
 
@@ -394,11 +394,11 @@ namespace com.torvevio.TQ
 				_exitTexture.Alpha = 255;
 		}
 
-		private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
+		private class LevelFrameClickEvent : Sprite.ClickEvent
 		{
 			private readonly LevelsDialogPage outerInstance;
 
-			public ClickEventAnonymousInnerClassHelper(LevelsDialogPage outerInstance)
+			public LevelFrameClickEvent(LevelsDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -410,11 +410,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class ClickEventAnonymousInnerClassHelper4 : Sprite.ClickEvent
+		private class ExitGameClickEvent : Sprite.ClickEvent
 		{
 			private readonly LevelsDialogPage outerInstance;
 
-			public ClickEventAnonymousInnerClassHelper4(LevelsDialogPage outerInstance)
+			public ExitGameClickEvent(LevelsDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -428,11 +428,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class ClickEventAnonymousInnerClassHelper5 : Sprite.ClickEvent
+		private class BackToStartMenuClickEvent : Sprite.ClickEvent
 		{
 			private readonly LevelsDialogPage outerInstance;
 
-			public ClickEventAnonymousInnerClassHelper5(LevelsDialogPage outerInstance)
+			public BackToStartMenuClickEvent(LevelsDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}

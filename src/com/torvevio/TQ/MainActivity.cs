@@ -69,9 +69,9 @@ namespace com.torvevio.TQ
 			_storyState = new StoryState();
 			createDialogFinishedEvent();
 
-			_gsp.set_theResizeEvent(new PanelResizedEventAnonymousInnerClassHelper(this));
-			_gsp.set_theSurfaceCreatedEvent(new SurfaceCreatedEventAnonymousInnerClassHelper(this));
-			_gsp.set_theOnTouchEvent(new onCustomTouchEventAnonymousInnerClassHelper(this));
+			_gsp.set_theResizeEvent(new PanelResizedHandler(this));
+			_gsp.set_theSurfaceCreatedEvent(new SurfaceCreatedHandler(this));
+			_gsp.set_theOnTouchEvent(new CustomTouchHandler(this));
 		}
 
 		public virtual void refreshContent()
@@ -93,7 +93,7 @@ namespace com.torvevio.TQ
 
 		private void createDialogFinishedEvent()
 		{
-			evDialogFinished = new DialogFinishedAnonymousInnerClassHelper(this);
+			evDialogFinished = new DialogFinishedHandler(this);
 		}
 
 		private void unloadCurrentDialog()
@@ -264,11 +264,11 @@ namespace com.torvevio.TQ
 			GlobalSettings.GlobalLog("onSignInFailed");
 		}
 
-		private class RunnableAnonymousInnerClassHelper : Runnable
+		private class RecordsObtainedRunnable : Runnable
 		{
 			private readonly MainActivity outerInstance;
 
-			public RunnableAnonymousInnerClassHelper(MainActivity outerInstance)
+			public RecordsObtainedRunnable(MainActivity outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -279,11 +279,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class PanelResizedEventAnonymousInnerClassHelper : GeneralSpritesPanel.PanelResizedEvent
+		private class PanelResizedHandler : GeneralSpritesPanel.PanelResizedEvent
 		{
 			private readonly MainActivity outerInstance;
 
-			public PanelResizedEventAnonymousInnerClassHelper(MainActivity outerInstance)
+			public PanelResizedHandler(MainActivity outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -309,11 +309,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class SurfaceCreatedEventAnonymousInnerClassHelper : GeneralSpritesPanel.SurfaceCreatedEvent
+		private class SurfaceCreatedHandler : GeneralSpritesPanel.SurfaceCreatedEvent
 		{
 			private readonly MainActivity outerInstance;
 
-			public SurfaceCreatedEventAnonymousInnerClassHelper(MainActivity outerInstance)
+			public SurfaceCreatedHandler(MainActivity outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -324,11 +324,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class onCustomTouchEventAnonymousInnerClassHelper : GeneralSpritesPanel.onCustomTouchEvent
+		private class CustomTouchHandler : GeneralSpritesPanel.onCustomTouchEvent
 		{
 			private readonly MainActivity outerInstance;
 
-			public onCustomTouchEventAnonymousInnerClassHelper(MainActivity outerInstance)
+			public CustomTouchHandler(MainActivity outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -343,11 +343,11 @@ namespace com.torvevio.TQ
 			}
 		}
 
-		private class DialogFinishedAnonymousInnerClassHelper : DialogPage.DialogFinished
+		private class DialogFinishedHandler : DialogPage.DialogFinished
 		{
 			private readonly MainActivity outerInstance;
 
-			public DialogFinishedAnonymousInnerClassHelper(MainActivity outerInstance)
+			public DialogFinishedHandler(MainActivity outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}

@@ -46,8 +46,8 @@ public class SplashDialogPage:com.torvevio.gameUtils.DialogPage {
 		/// Nested helpers keep a reference to the page so the inner runnable can reach finish()
 		/// through two outer links.
 		/// </summary>
-		private class TimerTaskAnonymousInnerClassHelper {
-			public TimerTaskAnonymousInnerClassHelper(SplashDialogPage outerInstance)
+		private class SplashTimerTask {
+			public SplashTimerTask(SplashDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -56,12 +56,12 @@ public class SplashDialogPage:com.torvevio.gameUtils.DialogPage {
 			public  void  run() {
 				
 			}
-			private class RunnableAnonymousInnerClassHelper:Runnable {
-				public RunnableAnonymousInnerClassHelper(TimerTaskAnonymousInnerClassHelper outerInstance)
+			private class FinishSplashRunnable:Runnable {
+				public FinishSplashRunnable(SplashTimerTask outerInstance)
 				{
 					this.outerInstance = outerInstance;
 				}
-				private TimerTaskAnonymousInnerClassHelper outerInstance;
+				private SplashTimerTask outerInstance;
 				public virtual void  run() {
 					// Goes through both outer references to end the splash on the owning page.
 					outerInstance.outerInstance.finish();

@@ -55,7 +55,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				// top.
 				sprGraj.SetPosition((WINDOW_WIDTH - sprGraj.Width) / 2, (int) ((WINDOW_HEIGHT * 0.025)));
 					
-				sprGraj.set_onClick(new ClickEventAnonymousInnerClassHelper2(this));
+				sprGraj.set_onClick(new PlayClickEvent(this));
 				_spritesManager.registerSprite(sprGraj, false, true);
 				
 				com.torvevio.gameUtils.SpriteText tempTXT = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_graj"), Color.black, _theFont, FONT_SIZE);
@@ -70,7 +70,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				// it.
 				sprInstrukcja.SetPosition((WINDOW_WIDTH - sprInstrukcja.Width) / 2, (int) (WINDOW_HEIGHT * 0.025) + sprGraj.YPos + sprGraj.Height);
 				
-				sprInstrukcja.set_onClick(new ClickEventAnonymousInnerClassHelper(this));
+				sprInstrukcja.set_onClick(new InstructionsClickEvent(this));
 				_spritesManager.registerSprite(sprInstrukcja, false, true);
 				
 				com.torvevio.gameUtils.SpriteText tempTXT2 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_instrukcja"), Color.black, _theFont, FONT_SIZE);
@@ -89,7 +89,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				sprSettings = _spritesTemplates.CreateSpriteByTemplateByID("buttonlarge");
 				sprSettings.SetPosition((WINDOW_WIDTH - sprSettings.Width) / 2, (int) (WINDOW_HEIGHT * 0.025) + sprInstrukcja.YPos + sprInstrukcja.Height);
 				
-				sprSettings.set_onClick(new ClickEventAnonymousInnerClassHelper7(this));
+				sprSettings.set_onClick(new SettingsClickEvent(this));
 				_spritesManager.registerSprite(sprSettings, false, true);
 				
 				com.torvevio.gameUtils.SpriteText tempTXT4 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_settings"), Color.black, _theFont, FONT_SIZE);
@@ -103,7 +103,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				// because both use the same template.
 				sprEditor.SetPosition((WINDOW_WIDTH - sprEditor.Width) / 2, (int) (WINDOW_HEIGHT * 0.025) + sprSettings.YPos + sprEditor.Height);
 				
-				sprEditor.set_onClick(new ClickEventAnonymousInnerClassHelper8(this));
+				sprEditor.set_onClick(new EditorClickEvent(this));
 
 				com.torvevio.gameUtils.SpriteText tempTXT5 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_editor"), Color.black, _theFont, FONT_SIZE);
 				tempTXT5.SetPosition(sprEditor.XPos + (sprEditor.Width - tempTXT5.TextSize.x) / 2, sprEditor.YPos + (sprEditor.Height - tempTXT5.TextSize.y) / 2);
@@ -119,7 +119,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 
 				_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
 				_exitTexture.SetPosition(WINDOW_WIDTH - _exitTexture.Width - 5, 5);
-				_exitTexture.set_onClick(new ClickEventAnonymousInnerClassHelper4(this));
+				_exitTexture.set_onClick(new ExitGameClickEvent(this));
 				_spritesManager.registerSprite(_exitTexture, false, true);
 				
 				
@@ -127,7 +127,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				// Mute icons sit 5 pixels left of the exit icon, which is kept 5 pixels from the
 				// top right corner.
 				_muteOnTexture.SetPosition(_exitTexture._posX - _muteOnTexture.Width - 5, 5);
-				_muteOnTexture.set_onClick(new ClickEventAnonymousInnerClassHelper5(this));
+				_muteOnTexture.set_onClick(new MuteClickEvent(this));
 				_spritesManager.registerSprite(_muteOnTexture, false, true);
 				
 
@@ -135,7 +135,7 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				// Both mute icons share one position; only one is visible at a time, so they act
 				// as a single toggle.
 				_muteOffTexture.SetPosition(_exitTexture._posX - _muteOnTexture.Width - 5, 5);
-				_muteOffTexture.set_onClick(new ClickEventAnonymousInnerClassHelper6(this));
+				_muteOffTexture.set_onClick(new UnmuteClickEvent(this));
 				_spritesManager.registerSprite(_muteOffTexture, false, true);
 
 				
@@ -260,8 +260,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper(StartMenuDialogPage outerInstance)
+		private class InstructionsClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public InstructionsClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -277,8 +277,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper2:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper2(StartMenuDialogPage outerInstance)
+		private class PlayClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public PlayClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -291,8 +291,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper3:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper3(StartMenuDialogPage outerInstance)
+		private class EmptyClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public EmptyClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -303,8 +303,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper4:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper4(StartMenuDialogPage outerInstance)
+		private class ExitGameClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public ExitGameClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -315,8 +315,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper5:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper5(StartMenuDialogPage outerInstance)
+		private class MuteClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public MuteClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -335,8 +335,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper6:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper6(StartMenuDialogPage outerInstance)
+		private class UnmuteClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public UnmuteClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -352,8 +352,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper7:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper7(StartMenuDialogPage outerInstance)
+		private class SettingsClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public SettingsClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -366,8 +366,8 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 			}
 		}
 		
-		private class ClickEventAnonymousInnerClassHelper8:com.torvevio.gameUtils.Sprite.ClickEvent {
-			public ClickEventAnonymousInnerClassHelper8(StartMenuDialogPage outerInstance)
+		private class EditorClickEvent:com.torvevio.gameUtils.Sprite.ClickEvent {
+			public EditorClickEvent(StartMenuDialogPage outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}

@@ -76,15 +76,15 @@ namespace com.torvevio.gameUtils {
 
 
 		private void createEvents() {
-			evButton = new ClickEventAnonymousInnerClassHelper(this);
+			evButton = new ButtonClickEvent(this);
 
-			evCheckbox = new ClickEventAnonymousInnerClassHelper2(this);
+			evCheckbox = new CheckboxClickEvent(this);
 		}
 
-		private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent {
+		private class ButtonClickEvent : Sprite.ClickEvent {
 			private readonly StoryFrame outerInstance;
 
-			public ClickEventAnonymousInnerClassHelper(StoryFrame outerInstance) {
+			public ButtonClickEvent(StoryFrame outerInstance) {
 				this.outerInstance = outerInstance;
 			}
 
@@ -105,10 +105,10 @@ namespace com.torvevio.gameUtils {
 			}
 		}
 
-		private class ClickEventAnonymousInnerClassHelper2 : Sprite.ClickEvent {
+		private class CheckboxClickEvent : Sprite.ClickEvent {
 			private readonly StoryFrame outerInstance;
 
-			public ClickEventAnonymousInnerClassHelper2(StoryFrame outerInstance) {
+			public CheckboxClickEvent(StoryFrame outerInstance) {
 				this.outerInstance = outerInstance;
 			}
 

@@ -390,9 +390,9 @@ namespace com.torvevio.gameUtils
 
         private void spriteEvents()
         {
-            if (_arrowUp != null) _arrowUp.onClick = new ClickEventAnonymousInnerClassHelper(this);
+            if (_arrowUp != null) _arrowUp.onClick = new ArrowUpClickEvent(this);
 
-            if (_arrowDown != null) _arrowDown.onClick = new ClickEventAnonymousInnerClassHelper2(this);
+            if (_arrowDown != null) _arrowDown.onClick = new ArrowDownClickEvent(this);
 
         }
 
@@ -412,11 +412,11 @@ namespace com.torvevio.gameUtils
         /// The up arrow scrolls back by 20 percent of the window height while the offset is above
         /// zero.
         /// </summary>
-        private class ClickEventAnonymousInnerClassHelper : Sprite.ClickEvent
+        private class ArrowUpClickEvent : Sprite.ClickEvent
         {
             private readonly StorySpriteBuilder outerInstance;
 
-            public ClickEventAnonymousInnerClassHelper(StorySpriteBuilder outerInstance)
+            public ArrowUpClickEvent(StorySpriteBuilder outerInstance)
             {
                 this.outerInstance = outerInstance;
             }
@@ -429,11 +429,11 @@ namespace com.torvevio.gameUtils
             }
         }
 
-        private class ClickEventAnonymousInnerClassHelper2 : Sprite.ClickEvent
+        private class ArrowDownClickEvent : Sprite.ClickEvent
         {
             private readonly StorySpriteBuilder outerInstance;
 
-            public ClickEventAnonymousInnerClassHelper2(StorySpriteBuilder outerInstance)
+            public ArrowDownClickEvent(StorySpriteBuilder outerInstance)
             {
                 this.outerInstance = outerInstance;
             }

@@ -155,14 +155,14 @@ namespace com.torvevio.TQ.engine
 
 		// On arrival the effect hands the sprite to addBonusToTheInternalBar; until then the bonus
 		// is not in _bonuses and cannot be selected.
-		_spritesManager.registerEffect( new MoveToPointEffect( bonusSprite , bonusType , new EffectEventAnonymousInnerClassHelper(this) , _firstBarXPos + _singleBarWidth * finalPlace  , _barLeftSprite.YPos  , 7 ) );
+		_spritesManager.registerEffect( new MoveToPointEffect( bonusSprite , bonusType , new BonusArrivedEvent(this) , _firstBarXPos + _singleBarWidth * finalPlace  , _barLeftSprite.YPos  , 7 ) );
 	  }
 
-	private class EffectEventAnonymousInnerClassHelper : SpriteEffect.EffectEvent
+	private class BonusArrivedEvent : SpriteEffect.EffectEvent
 	{
 		private readonly BonusBar outerInstance;
 
-		public EffectEventAnonymousInnerClassHelper(BonusBar outerInstance)
+		public BonusArrivedEvent(BonusBar outerInstance)
 		{
 			this.outerInstance = outerInstance;
 		}

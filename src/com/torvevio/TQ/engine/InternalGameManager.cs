@@ -1204,13 +1204,13 @@ namespace com.torvevio.TQ.engine
 		/// </summary>
 		private void createEffectEvents()
 		{
-			evTransformToPuste = new EffectEventAnonymousInnerClassHelper(this);
-			evFireBallControl = new EffectEventAnonymousInnerClassHelper2(this);
-			evExplodeBomb = new EffectEventAnonymousInnerClassHelper3(this);
-			evExplodeDynamite = new EffectEventAnonymousInnerClassHelper4(this);
-			evTransformAfterMove = new EffectEventAnonymousInnerClassHelper5(this);
-			evEndFinishAimation = new EffectEventAnonymousInnerClassHelper6(this);
-			evEndRemind = new EffectEventAnonymousInnerClassHelper7(this);
+			evTransformToPuste = new TransformToPusteEvent(this);
+			evFireBallControl = new FireBallControlEvent(this);
+			evExplodeBomb = new ExplodeBombEvent(this);
+			evExplodeDynamite = new ExplodeDynamiteEvent(this);
+			evTransformAfterMove = new TransformAfterMoveEvent(this);
+			evEndFinishAimation = new EndFinishAnimationEvent(this);
+			evEndRemind = new EndRemindEvent(this);
 		}
 
 		public virtual void set3DMode(bool b)
@@ -1245,11 +1245,11 @@ namespace com.torvevio.TQ.engine
 			}
 		}
 
-		private class EffectEventAnonymousInnerClassHelper : SpriteEffect.EffectEvent
+		private class TransformToPusteEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper(InternalGameManager outerInstance)
+			public TransformToPusteEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1268,11 +1268,11 @@ namespace com.torvevio.TQ.engine
 		/// is on the board, fireDestroyable and not NoField; otherwise it explodes the cell it sits
 		/// on.
 		/// </summary>
-		private class EffectEventAnonymousInnerClassHelper2 : SpriteEffect.EffectEvent
+		private class FireBallControlEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper2(InternalGameManager outerInstance)
+			public FireBallControlEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1345,11 +1345,11 @@ namespace com.torvevio.TQ.engine
 		/// field. A Bomba inside the blast is lit rather than destroyed, so bombs chain, each on
 		/// its own timer.
 		/// </summary>
-		private class EffectEventAnonymousInnerClassHelper3 : SpriteEffect.EffectEvent
+		private class ExplodeBombEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper3(InternalGameManager outerInstance)
+			public ExplodeBombEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1378,11 +1378,11 @@ namespace com.torvevio.TQ.engine
 			}
 		}
 
-		private class EffectEventAnonymousInnerClassHelper4 : SpriteEffect.EffectEvent
+		private class ExplodeDynamiteEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper4(InternalGameManager outerInstance)
+			public ExplodeDynamiteEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1400,11 +1400,11 @@ namespace com.torvevio.TQ.engine
 		/// not placed on the target cell. _robotIsAnimated is cleared either way, so onMove is no
 		/// longer blocked.
 		/// </summary>
-		private class EffectEventAnonymousInnerClassHelper5 : SpriteEffect.EffectEvent
+		private class TransformAfterMoveEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper5(InternalGameManager outerInstance)
+			public TransformAfterMoveEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1433,11 +1433,11 @@ namespace com.torvevio.TQ.engine
 		/// End of the finish animation: lifts the block on finishGame and removes the end sprite
 		/// from the board and _freeObjects.
 		/// </summary>
-		private class EffectEventAnonymousInnerClassHelper6 : SpriteEffect.EffectEvent
+		private class EndFinishAnimationEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper6(InternalGameManager outerInstance)
+			public EndFinishAnimationEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
@@ -1455,11 +1455,11 @@ namespace com.torvevio.TQ.engine
 		/// <summary>
 		/// Restores the robot after the remind animation and releases the input lock.
 		/// </summary>
-		private class EffectEventAnonymousInnerClassHelper7 : SpriteEffect.EffectEvent
+		private class EndRemindEvent : SpriteEffect.EffectEvent
 		{
 			private readonly InternalGameManager outerInstance;
 
-			public EffectEventAnonymousInnerClassHelper7(InternalGameManager outerInstance)
+			public EndRemindEvent(InternalGameManager outerInstance)
 			{
 				this.outerInstance = outerInstance;
 			}
