@@ -29,7 +29,7 @@ public class GUIManager: MonoBehaviour {
   private int fps_frames = 0;
   private float fps_timeleft;
   private float fps = 0;
-  private GUIStyle fpsToMoveStyle;
+  private GUIStyle fpsStyle;
 
   public void showMessage(string aTxt, MessageSystem.ButtonOKClicked onClick, string btnID) {
     Messages.showMessage(aTxt, onClick, btnID);
@@ -48,9 +48,9 @@ public class GUIManager: MonoBehaviour {
     cursorPointer = rsHolder.FindTexture("cursorPointer");
     setPointerCursor();
     fps_timeleft = 0.5f;
-    fpsToMoveStyle = new GUIStyle();
-    fpsToMoveStyle.font = mainFont;
-    fpsToMoveStyle.normal.textColor = Color.red;
+    fpsStyle = new GUIStyle();
+    fpsStyle.font = mainFont;
+    fpsStyle.normal.textColor = Color.red;
 
     _cachedMouseMoving = false;
     mainStyle = new GUIStyle();
@@ -212,7 +212,7 @@ public class GUIManager: MonoBehaviour {
     _cachedMouseButtonDown = false;
 
     if (MainConsts.DEBUG_MODE) {
-      GUI.Label(new Rect(200, Screen.height - 30, 30, 30), string.Empty + fps, fpsToMoveStyle);
+      GUI.Label(new Rect(200, Screen.height - 30, 30, 30), string.Empty + fps, fpsStyle);
     }
   }
 

@@ -56,7 +56,7 @@ public class MessageSystem : MonoBehaviour
 
         // Width-to-height ratio of the frame texture, used to keep the box in the texture's
         // proportions.
-        float screenMReapectWToH = (float)_msgStyle.normal.background.width / _msgStyle.normal.background.height;
+        float frameAspectRatio = (float)_msgStyle.normal.background.width / _msgStyle.normal.background.height;
         float ramkW;
         float ramkH;
 
@@ -65,12 +65,12 @@ public class MessageSystem : MonoBehaviour
         if (Screen.width < Screen.height)
         {
             ramkW = (int)(Screen.width * 0.5f);
-            ramkH = (int)(ramkW / screenMReapectWToH);
+            ramkH = (int)(ramkW / frameAspectRatio);
         }
         else
         {
             ramkH = (int)(Screen.height * 0.5f);
-            ramkW = (int)(ramkH * screenMReapectWToH);
+            ramkW = (int)(ramkH * frameAspectRatio);
         }
         float x = (Screen.width - ramkW) / 2.0f;
         float y = (Screen.height - ramkH) / 2.0f;

@@ -61,15 +61,15 @@ public class Settings : MonoBehaviour
 
     public void initDialog()
     {
-        Dropdown drRessolution = GameObject.Find("DropdownResolution").GetComponent<Dropdown>();
-        drRessolution.options.Clear();
+        Dropdown dropdownResolution = GameObject.Find("DropdownResolution").GetComponent<Dropdown>();
+        dropdownResolution.options.Clear();
         for (int i = 0; i < ResolutionSettings.getValidResolutions().Length; i++)
         {
             // Options read "width:height" in valid-resolution order, so the dropdown index equals
             // the array index used in onResolutionChange.
-            drRessolution.options.Add(new Dropdown.OptionData(ResolutionSettings.getValidResolutions()[i].width.ToString() + ":" + ResolutionSettings.getValidResolutions()[i].height.ToString()));
+            dropdownResolution.options.Add(new Dropdown.OptionData(ResolutionSettings.getValidResolutions()[i].width.ToString() + ":" + ResolutionSettings.getValidResolutions()[i].height.ToString()));
         }
-        int valueDr=0;
+        int selectedIndex=0;
         // Selects the entry matching the current screen. If none matches it falls back to index 0.
         for (int i = 0; i < ResolutionSettings.getValidResolutions().Length; i++)
         {
@@ -77,12 +77,12 @@ public class Settings : MonoBehaviour
             {
                 if (ResolutionSettings.getValidResolutions()[i].height == Screen.height)
                 {
-                    valueDr = i;
+                    selectedIndex = i;
                 }
             }
         }
-        drRessolution.value = valueDr;
-        drRessolution.captionText.text = drRessolution.options[valueDr].text;
+        dropdownResolution.value = selectedIndex;
+        dropdownResolution.captionText.text = dropdownResolution.options[selectedIndex].text;
 
         GameObject.Find("TextResolutionInfo").GetComponent<Text>().text = AndroidStringsReader.GetString("txt_reso");
         GameObject.Find("TextMusicInfo").GetComponent<Text>().text = AndroidStringsReader.GetString("txt_sound");
@@ -217,14 +217,14 @@ public class Settings : MonoBehaviour
 
     public void onResolutionChange()
     {
-        int newRess = GameObject.Find("DropdownResolution").GetComponent<Dropdown>().value;
+        int resolutionIndex = GameObject.Find("DropdownResolution").GetComponent<Dropdown>().value;
         SoundEffectsManager.getObj().playSound(SoundEffectsManager.KROK02);
 
         // The index is range-checked before it is used in the valid list.
-        if (newRess >= 0 && newRess < ResolutionSettings.getValidResolutions().Length)
+        if (resolutionIndex >= 0 && resolutionIndex < ResolutionSettings.getValidResolutions().Length)
         {
-            w = ResolutionSettings.getValidResolutions()[newRess].width;
-            h = ResolutionSettings.getValidResolutions()[newRess].height;
+            w = ResolutionSettings.getValidResolutions()[resolutionIndex].width;
+            h = ResolutionSettings.getValidResolutions()[resolutionIndex].height;
             // The change is applied at once. It is only saved in onSave, and onCancel reverts it.
             StartCoroutine("changeRes");
         }

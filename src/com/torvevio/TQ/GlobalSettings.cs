@@ -13,17 +13,17 @@ namespace com.torvevio.TQ
 
 		public static bool HAXX_ZNIKACZE = false;
 		public static bool HAXX_EDITOR = false;
-		public static bool LOGING = false;
+		public static bool LOGGING = false;
 		public static int HAXX_START_EXP = 0;
 		private static long _savedTime;
 
 		/// <summary>
-		/// Appends the current Unix time in milliseconds to the message. Does nothing unless LOGING
+		/// Appends the current Unix time in milliseconds to the message. Does nothing unless LOGGING
 		/// is set.
 		/// </summary>
 		public static void GlobalLog(string msg)
 		{
-			if (LOGING)
+			if (LOGGING)
 			{
 				MainConsts.DebugLog(msg + " in: " + DateTimeHelperClass.CurrentUnixTimeMillis());
 			}
@@ -31,7 +31,7 @@ namespace com.torvevio.TQ
 
 		public static void startCounting()
 		{
-			if (LOGING)
+			if (LOGGING)
 			{
 				_savedTime = DateTimeHelperClass.CurrentUnixTimeMillis();
 			}
@@ -39,12 +39,12 @@ namespace com.torvevio.TQ
 
 		/// <summary>
 		/// Reports the milliseconds since the last startCounting call. The number only makes sense
-		/// if LOGING was already on when startCounting ran, since _savedTime is not updated
+		/// if LOGGING was already on when startCounting ran, since _savedTime is not updated
 		/// otherwise.
 		/// </summary>
 		public static void stopCounting(string msg)
 		{
-			if (LOGING)
+			if (LOGGING)
 			{
 				UnityEngine.Debug.LogWarning(msg + ", duration: " + (DateTimeHelperClass.CurrentUnixTimeMillis() - _savedTime));
 			}

@@ -32,7 +32,7 @@ namespace com.torvevio.TQ.engine
 		internal SpriteEffect.EffectEvent evFireBallControl;
 		internal SpriteEffect.EffectEvent evExplodeBomb;
 		internal SpriteEffect.EffectEvent evTransformAfterMove;
-		internal SpriteEffect.EffectEvent evEndFinishAimation;
+		internal SpriteEffect.EffectEvent evEndFinishAnimation;
 		internal SpriteEffect.EffectEvent evEndRemind;
 		internal SpriteEffect.EffectEvent evExplodeDynamite;
 
@@ -878,7 +878,7 @@ namespace com.torvevio.TQ.engine
 				}
 				if (animSprite != null)
 				{
-					animateInRobotCell(animSprite, evEndFinishAimation);
+					animateInRobotCell(animSprite, evEndFinishAnimation);
 					_playingFinishAnimation = true;
 					Room.hideMovingObjects();
 				}
@@ -1209,7 +1209,7 @@ namespace com.torvevio.TQ.engine
 			evExplodeBomb = new ExplodeBombEvent(this);
 			evExplodeDynamite = new ExplodeDynamiteEvent(this);
 			evTransformAfterMove = new TransformAfterMoveEvent(this);
-			evEndFinishAimation = new EndFinishAnimationEvent(this);
+			evEndFinishAnimation = new EndFinishAnimationEvent(this);
 			evEndRemind = new EndRemindEvent(this);
 		}
 

@@ -213,7 +213,7 @@ namespace com.torvevio.TQ.engine
 					else if (j > 1 && j % (getAchievementIndicationStep(ach_name)) == 0)
 					{
 						// wysłanie informacji o postępie ach. do steama
-						IndicadeAchievementProgress(ach_name, j, getAchievementLimit(ach_name));
+						IndicateAchievementProgress(ach_name, j, getAchievementLimit(ach_name));
 					}
 				}
 			}
@@ -224,7 +224,7 @@ namespace com.torvevio.TQ.engine
             SteamFacade.setAchievement(ach_name);
 		}
 
-        private void IndicadeAchievementProgress(string ach_name, uint newVal, uint maxVal)
+        private void IndicateAchievementProgress(string ach_name, uint newVal, uint maxVal)
         {
             SteamFacade.indicateAchievementProgress(ach_name, newVal, maxVal);
         }

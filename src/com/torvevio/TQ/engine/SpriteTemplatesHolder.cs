@@ -18,8 +18,8 @@ namespace com.torvevio.TQ.engine
 public class SpriteTemplatesHolder {
 	private const string BASE_XHDPI = "drawable-xhdpi/";
 	private const string BASE_HDPI = "drawable-hdpi/";
-	private const string BASE_MHDPI = "drawable-mdpi/";
-	private const string BASE_LHDPI = "drawable-lhdpi/";
+	private const string BASE_MDPI = "drawable-mdpi/";
+	private const string BASE_LDPI = "drawable-ldpi/";
 	private const string BASE_NODPI = "nodpi/";
 
 	/// <summary>
@@ -232,7 +232,7 @@ public class SpriteTemplatesHolder {
 		int height = (int)(UnityEngine.Screen.height / UNIT);
 		
 		if(height < 90) {
-			basePath = BASE_MHDPI;
+			basePath = BASE_MDPI;
 		}
 		else if(height < 122) {
 			basePath = BASE_HDPI;
