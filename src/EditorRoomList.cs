@@ -171,13 +171,13 @@ public class EditorRoomList : MonoBehaviour {
     // Room content starts with space-separated fields. Field 1 goes to the X slider, field 0 to
     // the Y slider, field 4 to points and field 5 to time. For example "7 9 a b 100 60" gives X=9,
     // Y=7, points 100 and time 60.
-    string q = EditorLevelManager.getInstance().getLevelContent((string) roomsListView.SelectedItem.Data);
-    string[] qSplit = q.Split(new char[] { ' ' });
+    string roomContent = EditorLevelManager.getInstance().getLevelContent((string) roomsListView.SelectedItem.Data);
+    string[] roomParams = roomContent.Split(new char[] { ' ' });
     try {
-      GameObject.Find("SliderX").GetComponent<Slider>().value = int.Parse(qSplit[1]);
-      GameObject.Find("SliderY").GetComponent<Slider>().value = int.Parse(qSplit[0]);
-      GameObject.Find("PointsInputField").GetComponent<InputField>().text = qSplit[4];
-      GameObject.Find("TimeInputField").GetComponent<InputField>().text = qSplit[5];
+      GameObject.Find("SliderX").GetComponent<Slider>().value = int.Parse(roomParams[1]);
+      GameObject.Find("SliderY").GetComponent<Slider>().value = int.Parse(roomParams[0]);
+      GameObject.Find("PointsInputField").GetComponent<InputField>().text = roomParams[4];
+      GameObject.Find("TimeInputField").GetComponent<InputField>().text = roomParams[5];
     } catch (System.Exception) {
         GameObject.Find("SliderX").GetComponent<Slider>().value = 5;
         GameObject.Find("SliderY").GetComponent<Slider>().value = 5;

@@ -35,8 +35,8 @@ public class GUIManager: MonoBehaviour {
     Messages.showMessage(aTxt, onClick, btnID);
   }
 
-  public void showMessage(string txtID, MessageSystem.ButtonOKClicked onClick) {
-    showMessage(txtID, onClick, "btn_close");
+  public void showMessage(string aTxt, MessageSystem.ButtonOKClicked onClick) {
+    showMessage(aTxt, onClick, "btn_close");
   }
 
   // Use this for initialization
@@ -88,14 +88,14 @@ public class GUIManager: MonoBehaviour {
   }
 
   public void calcRectangles() {
-    Vector2 q = mainStyle.CalcSize(new GUIContent(
+    Vector2 versionSize = mainStyle.CalcSize(new GUIContent(
       AndroidStringsReader.GetString("app_name") + " "
       + AndroidStringsReader.GetString("splash_version")
       + " " + MainConsts.VERSION_STR_N + MainConsts.VERSION_STR + "WIN32"));
-    VER_RECT = new Rect(ResolutionSettings.width() - q.x,
-      ResolutionSettings.height() * 0.99f - q.y,
-      q.x,
-      q.y);
+    VER_RECT = new Rect(ResolutionSettings.width() - versionSize.x,
+      ResolutionSettings.height() * 0.99f - versionSize.y,
+      versionSize.x,
+      versionSize.y);
   }
 
   public bool findIfMouseInterfereWithGUI(Vector3 mousePos) {

@@ -528,13 +528,13 @@ public class GameManager : MonoBehaviour
         }
 
         // Get item info
-        ulong installedTimestamp = 0;
+        ulong sizeOnDisk = 0;
         System.Text.StringBuilder installFolder = new System.Text.StringBuilder(2048);
         uint maxItemPathLength = 2048;
-        uint itemSize = 0;
+        uint installedTimestamp = 0;
 
         // The buffer capacity and maxItemPathLength are both 2048 and must stay equal.
-        bool installInfo = NativeEntrypoints.SteamAPI_ISteamUGC_GetItemInstallInfo(pSteamUGC, workshopItemID, ref installedTimestamp, installFolder, maxItemPathLength, ref itemSize);
+        bool installInfo = NativeEntrypoints.SteamAPI_ISteamUGC_GetItemInstallInfo(pSteamUGC, workshopItemID, ref sizeOnDisk, installFolder, maxItemPathLength, ref installedTimestamp);
         if (installInfo)
         {
             if ( File.Exists(installFolder.ToString() + "/roomName.txt") )

@@ -238,9 +238,9 @@ public class MessageSystem : MonoBehaviour
     /// <summary>
     /// The first argument is the shown text itself. The button uses "btn_close".
     /// </summary>
-    public void showMessage(string txtID, ButtonOKClicked onClick)
+    public void showMessage(string aTxt, ButtonOKClicked onClick)
     {
-        showMessage(txtID, onClick, "btn_close");
+        showMessage(aTxt, onClick, "btn_close");
 
     }
 

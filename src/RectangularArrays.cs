@@ -15,8 +15,8 @@ internal static class RectangularArrays
         {
             array = new com.torvevio.TQ.engine.Field[Size1][];
             if (Size2 > -1)
-                for (int array1 = 0; array1 < Size1; array1++)
-                    array[array1] = new com.torvevio.TQ.engine.Field[Size2];
+                for (int row = 0; row < Size1; row++)
+                    array[row] = new com.torvevio.TQ.engine.Field[Size2];
         }
         else array = null;
 

@@ -28,8 +28,8 @@ public class SaveManager
             string line = sr.ReadLine();
             sr.Close();
 
-            string varBuilder = CryptHelper.DecryptFromBase64(line);
-            string[] vars = varBuilder.Split('\n');
+            string decrypted = CryptHelper.DecryptFromBase64(line);
+            string[] vars = decrypted.Split('\n');
 
 
             for (int i=0 ; i < vars.Length ; i ++)
