@@ -358,18 +358,18 @@ namespace com.torvevio.TQ
         /// <param name="startY"></param>
         public virtual void ShowButtons(List<Sprite> buttonsList, int startX, int startY, bool isField)
         {
-            int rndX = Screen.width;
+            int screenWidth = Screen.width;
 
-            foreach (Sprite fd in buttonsList)
+            foreach (Sprite button in buttonsList)
             {
-                fd.SetPosition(startX, startY);
-                startX = startX + fd.Template.Width + CLICK_MARGIN;
+                button.SetPosition(startX, startY);
+                startX = startX + button.Template.Width + CLICK_MARGIN;
                 // The wrap check uses the next button's width taken from the current one, so all
                 // buttons in a list are expected to share a size. After wrapping, x starts again
                 // at CLICK_MARGIN.
-                if (startX > rndX - CLICK_MARGIN - fd.Template.Width)
+                if (startX > screenWidth - CLICK_MARGIN - button.Template.Width)
                 {
-                    startY = startY - fd.Template.Height - CLICK_MARGIN;
+                    startY = startY - button.Template.Height - CLICK_MARGIN;
                     startX = CLICK_MARGIN;
                     _lastYClickBorder = startY - CLICK_MARGIN;
                 }
@@ -377,21 +377,21 @@ namespace com.torvevio.TQ
                 {
                     // Tags hold either FieldType or FieldGroundType values. They are compared as
                     // ints, which works because every list holds only one enum kind.
-                    if ((int)_selectedFieldType == (int)fd.Tag)
+                    if ((int)_selectedFieldType == (int)button.Tag)
                     {
-                        _fieldEditorCheck.SetPosition(fd.XPos, fd.YPos);
+                        _fieldEditorCheck.SetPosition(button.XPos, button.YPos);
                         _fieldEditorCheck.Visible = true;
                     }
                 }
                 else
                 {
-                    if ((int)_selectedGroundType == (int)fd.Tag)
+                    if ((int)_selectedGroundType == (int)button.Tag)
                     {
-                        _groundEditorCheck.SetPosition(fd.XPos, fd.YPos);
+                        _groundEditorCheck.SetPosition(button.XPos, button.YPos);
                         _groundEditorCheck.Visible = true;
                     }
                 }
-                fd.Visible = true;
+                button.Visible = true;
             }
         }
         /// <summary>
@@ -400,9 +400,9 @@ namespace com.torvevio.TQ
         /// <param name="buttonsList"></param>
         public virtual void HideButtons(List<Sprite> buttonsList)
         {
-            foreach (Sprite fd in buttonsList)
+            foreach (Sprite button in buttonsList)
             {
-                fd.Visible = false;
+                button.Visible = false;
             }
             _fieldEditorCheck.Visible = false;
             _groundEditorCheck.Visible = false;
@@ -822,12 +822,12 @@ namespace com.torvevio.TQ
                 // Ten random fields get the current selection. Random.Range with ints excludes the
                 // maximum, so indices stay inside the board. Robot fields are skipped by
                 // SetElementAtField, and repeated hits on the same field may step its frame.
-                int stepsNum = outerInstance._gameManager.GameState.Room.RowsNum;
-                int stepsPerStep = outerInstance._gameManager.GameState.Room.ColsNum;
+                int rowsNum = outerInstance._gameManager.GameState.Room.RowsNum;
+                int colsNum = outerInstance._gameManager.GameState.Room.ColsNum;
 
                 for (int i = 0; i < RANDOM_ELEMENTS_COUNT; i++)
                 {
-                    outerInstance.SetElementAtField(UnityEngine.Random.Range(0, stepsNum), UnityEngine.Random.Range(0, stepsPerStep));
+                    outerInstance.SetElementAtField(UnityEngine.Random.Range(0, rowsNum), UnityEngine.Random.Range(0, colsNum));
                 }
                 outerInstance.RefreshGUIAndBoard();
             }

@@ -79,7 +79,7 @@ public class GameDialogPage : DialogPage
 
 	public override void loadData()
 	{
-		string f = SaveManager.getInstance().getStringKey("CurrentRoomFile");
+		string roomFile = SaveManager.getInstance().getStringKey("CurrentRoomFile");
 		int levelidx = SaveManager.getInstance().getIntKey("LevelIndex");
 		_frame = null;
 		LevelManager lm = LevelManager.getInstance();
@@ -100,11 +100,11 @@ public class GameDialogPage : DialogPage
 		{
 			roomExternal = true;
 			roomFromEditor = true;
-			roomName = f;
+			roomName = roomFile;
 		}
 		else
 		{
-			roomNode = LevelManager.getInstance().GetRoomNodeByFileName(f, levelidx);
+			roomNode = LevelManager.getInstance().GetRoomNodeByFileName(roomFile, levelidx);
 			roomName = LevelManager.GetRoomName(roomNode);
 			if (LevelManager.getInstance().isRoomExternal(roomNode))
 			{
@@ -114,7 +114,7 @@ public class GameDialogPage : DialogPage
 			}
 		}
 
-		_gameManager = new InternalGameManager(_spritesManager, _spritesTemplates, f, roomName, roomExternal, roomExternal && !roomFromEditor && roomNode.Attributes["external"].Value == "workshop");
+		_gameManager = new InternalGameManager(_spritesManager, _spritesTemplates, roomFile, roomName, roomExternal, roomExternal && !roomFromEditor && roomNode.Attributes["external"].Value == "workshop");
 
 		// Returns before any HUD sprite is built when the room failed to load.
 		if (_gameManager.GameState.Room == null)
@@ -213,7 +213,7 @@ public class GameDialogPage : DialogPage
 		{
 			if (roomNode.Attributes["instFrame"] != null)
 			{
-				int v = Convert.ToInt32(roomNode.Attributes["instFrame"].Value);
+				int instFrameId = Convert.ToInt32(roomNode.Attributes["instFrame"].Value);
 
 				// The first instructed room sets inst_show to "1". The frame then shows until that
 				// story variable is changed elsewhere.
@@ -228,7 +228,7 @@ public class GameDialogPage : DialogPage
 					((GameManager)_parent).StoryState.setVariable("is_main_inst", "0");
 					((GameManager)_parent).StoryState.setVariable("not_main_inst", "1");
 
-					_frame = new StoryFrame(_spritesTemplates,((GameManager)_parent),@event,v,WINDOW_WIDTH,WINDOW_HEIGHT);
+					_frame = new StoryFrame(_spritesTemplates,((GameManager)_parent),@event,instFrameId,WINDOW_WIDTH,WINDOW_HEIGHT);
 				}
 			}
 		}

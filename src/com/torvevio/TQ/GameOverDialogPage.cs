@@ -393,10 +393,10 @@ namespace com.torvevio.TQ
 					bool allsolved = true;
 					// The loop stops at the first unfinished room. The achievements below need
 					// every room in the level finished.
-					for (int i1 = 0; i1 < lvlManager.getRoomsCount(levelindex) && allsolved; i1++)
+					for (int i = 0; i < lvlManager.getRoomsCount(levelindex) && allsolved; i++)
 					{
-						XmlNode node1 = lvlManager.GetRoomNode(levelindex, i1);
-						if (!PlayerStats.getObj().isRoomFinished(node1))
+						XmlNode roomNode = lvlManager.GetRoomNode(levelindex, i);
+						if (!PlayerStats.getObj().isRoomFinished(roomNode))
 						{
 							allsolved = false;
 						}
@@ -473,8 +473,8 @@ namespace com.torvevio.TQ
 			}
 			SpriteText spr = AddMsgSprite(AndroidStringsReader.GetString("gameOverBonusesMsg"), TEXT_LEFT, LINE_START + LINE_MOVE*4);
 			spr.set_LineHeight((int)(WINDOW_WIDTH*0.5));
-			SpriteText sa = AddMsgSprite(curr, TEXT_LEFT, LINE_START + LINE_MOVE*5);
-			sa.set_LineHeight((int)(WINDOW_WIDTH*0.5));
+			SpriteText bonusesTxt = AddMsgSprite(curr, TEXT_LEFT, LINE_START + LINE_MOVE*5);
+			bonusesTxt.set_LineHeight((int)(WINDOW_WIDTH*0.5));
             XmlNode node = LevelManager.getInstance().GetRoomNodeByFileName(EndGameStatus.Obj._roomFile, ((GameManager)_parent).getLevelIndex());
 		}
 
@@ -617,10 +617,10 @@ namespace com.torvevio.TQ
 
 		private void createSteamInfo(string text) 
         {
-			SpritePathText nextLvlDesc = AddMsgSprite(text, (int) (WINDOW_WIDTH*0.45), LINE_START + LINE_MOVE*14);
+			SpritePathText steamInfoTxt = AddMsgSprite(text, (int) (WINDOW_WIDTH*0.45), LINE_START + LINE_MOVE*14);
 			// An invisible sprite over the text acts as the click area for the store link.
 			_fakeSteamSpr = new SpriteNotAnimated(_spriteHolder.GetTemplateByID("empty"));
-			_fakeSteamSpr.SetPosition(nextLvlDesc.XPos, nextLvlDesc.YPos);
+			_fakeSteamSpr.SetPosition(steamInfoTxt.XPos, steamInfoTxt.YPos);
 			_spritesManager.registerSprite(_fakeSteamSpr, false, false);
 			_fakeSteamSpr.onClick = new SteamLinkClickEvent(this);
 		}

@@ -106,8 +106,8 @@ namespace com.torvevio.TQ
 				// Frames are built only once per loadData; later refreshes just reposition them.
 				if (_framesTemplates.Count == 0)
 				{
-					int maxWidth = 0;
-					int maxHeight = 0;
+					int firstFrameWidth = 0;
+					int firstFrameHeight = 0;
 					maxDelta = 0;
 					for (int i = 0; i < lm.LevelsCount; i++)
 					{
@@ -123,13 +123,13 @@ namespace com.torvevio.TQ
 						_framesSpacing = (WINDOW_WIDTH - spr.Width * 5) / 6;
 
 						// Labels are sized from the first frame, so all labels share one size.
-						if (maxWidth == 0)
-							maxWidth = spr.Width;
+						if (firstFrameWidth == 0)
+							firstFrameWidth = spr.Width;
 
-						if (maxHeight == 0)
-							maxHeight = spr.Height;
+						if (firstFrameHeight == 0)
+							firstFrameHeight = spr.Height;
 
-						LoadFrameSpriteText(lm.getLevelName(i), maxWidth, maxHeight);
+						LoadFrameSpriteText(lm.getLevelName(i), firstFrameWidth, firstFrameHeight);
 						maxDelta += spr.Width;
 					}
 

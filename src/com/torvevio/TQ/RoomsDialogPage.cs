@@ -578,15 +578,15 @@ namespace com.torvevio.TQ
             maxDelta += frameSpr.Width + _framesSpacing;
 
             //create title + room info
-            XmlNode roomNode2 = lm.GetRoomNode(_levelIndex, i);
-            if (roomNode2 != null)
+            XmlNode roomNode = lm.GetRoomNode(_levelIndex, i);
+            if (roomNode != null)
             {
                 SpriteText txt;
                 txt = new SpriteText();
                 txt.setParams(Color.white, _theFont, (int)(frameSpr.Height * 0.09));
                 txt.set_MaxWidth((int)(frameSpr.Width * 0.85));
                 txt.set_LineHeight((int)(frameSpr.Height * 0.15));
-                string rname = LevelManager.GetRoomName(roomNode2);
+                string rname = LevelManager.GetRoomName(roomNode);
                 // Titles longer than 12 characters are cut to 12 and followed by "..." so they fit
                 // the tile.
                 if (rname.Length > 12)
@@ -603,11 +603,11 @@ namespace com.torvevio.TQ
                 
                 //create price and descr
                 txt = new SpriteText();
-                txt = AddSprite(getRoomText(roomNode2), 0, 0, frameSpr.Width - 20);
+                txt = AddSprite(getRoomText(roomNode), 0, 0, frameSpr.Width - 20);
                 txt.setParams(new Color(.35f, .35f, .35f), _theFont, (int)(frameSpr.Height * 0.07));
                 txt.set_MaxWidth((int)(frameSpr.Width * 0.8));
                 txt.set_LineHeight((int)(frameSpr.Height * 0.1));
-                txt.Text = getRoomText(roomNode2);
+                txt.Text = getRoomText(roomNode);
                 txt.Tag = i;
                 txt.onClick = frameSpr.onClick;
                 _spritesManager.registerSprite(txt, false, false);
@@ -620,7 +620,7 @@ namespace com.torvevio.TQ
                 spr.Template.FramesNumber = 6;
                 spr.AnimationEnabled = false;
                 spr.Scale = (int)(frameSpr.Scale * 0.7f);
-                string roomFile = roomNode2.Attributes["file"].Value;
+                string roomFile = roomNode.Attributes["file"].Value;
                 int roomState = PlayerStats.getObj().getRoomOpen(roomFile);
                 // The status frame is picked from the stored room state. States 4, 3, 2 and 1 map
                 // to frames 0 to 3. Free or external rooms and state 0 use frame 4. Other locked
@@ -643,11 +643,11 @@ namespace com.torvevio.TQ
                 }
                 else if (roomState < 0)
                 {
-                    if (roomNode2.Attributes["free"] != null && roomNode2.Attributes["free"].Value.CompareTo("true") == 0)
+                    if (roomNode.Attributes["free"] != null && roomNode.Attributes["free"].Value.CompareTo("true") == 0)
                     {
                         spr.ForceAnimationFrame(4);
                     }
-                    else if (LevelManager.getInstance().isRoomExternal(roomNode2))
+                    else if (LevelManager.getInstance().isRoomExternal(roomNode))
                     {
                         spr.ForceAnimationFrame(4);
                     }

@@ -58,12 +58,12 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				sprGraj.set_onClick(new PlayClickEvent(this));
 				_spritesManager.registerSprite(sprGraj, false, true);
 				
-				com.torvevio.gameUtils.SpriteText tempTXT = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_graj"), Color.black, _theFont, FONT_SIZE);
-				tempTXT.SetPosition(sprGraj.XPos + (sprGraj.Width - tempTXT.TextSize.x) / 2, sprGraj.YPos + (sprGraj.Height - tempTXT.TextSize.y) / 2);
+				com.torvevio.gameUtils.SpriteText txtGraj = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_graj"), Color.black, _theFont, FONT_SIZE);
+				txtGraj.SetPosition(sprGraj.XPos + (sprGraj.Width - txtGraj.TextSize.x) / 2, sprGraj.YPos + (sprGraj.Height - txtGraj.TextSize.y) / 2);
 				// The label shares the button's click handler so a tap on the text acts like a tap
 				// on the button.
-				tempTXT.set_onClick(sprGraj.get_onClick());
-				_spritesManager.registerSprite(tempTXT, false, true);
+				txtGraj.set_onClick(sprGraj.get_onClick());
+				_spritesManager.registerSprite(txtGraj, false, true);
 			
 				sprInstrukcja = _spritesTemplates.CreateSpriteByTemplateByID("buttonlarge");
 				// Each following button is placed one 2.5% gap below the bottom of the one before
@@ -73,10 +73,10 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				sprInstrukcja.set_onClick(new InstructionsClickEvent(this));
 				_spritesManager.registerSprite(sprInstrukcja, false, true);
 				
-				com.torvevio.gameUtils.SpriteText tempTXT2 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_instrukcja"), Color.black, _theFont, FONT_SIZE);
-				tempTXT2.SetPosition(sprInstrukcja.XPos + (sprInstrukcja.Width - tempTXT2.TextSize.x) / 2, sprInstrukcja.YPos + (sprInstrukcja.Height - tempTXT2.TextSize.y) / 2);
-				tempTXT2.set_onClick(sprInstrukcja.get_onClick());
-				_spritesManager.registerSprite(tempTXT2, false, true);
+				com.torvevio.gameUtils.SpriteText txtInstrukcja = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_instrukcja"), Color.black, _theFont, FONT_SIZE);
+				txtInstrukcja.SetPosition(sprInstrukcja.XPos + (sprInstrukcja.Width - txtInstrukcja.TextSize.x) / 2, sprInstrukcja.YPos + (sprInstrukcja.Height - txtInstrukcja.TextSize.y) / 2);
+				txtInstrukcja.set_onClick(sprInstrukcja.get_onClick());
+				_spritesManager.registerSprite(txtInstrukcja, false, true);
 				
 				sprRobot = _spritesTemplates.CreateSpriteByTemplateByID("robotmenu");
 				// Robot picture is fixed at 60% of the window height, independent of the button
@@ -92,10 +92,10 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				sprSettings.set_onClick(new SettingsClickEvent(this));
 				_spritesManager.registerSprite(sprSettings, false, true);
 				
-				com.torvevio.gameUtils.SpriteText tempTXT4 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_settings"), Color.black, _theFont, FONT_SIZE);
-				tempTXT4.SetPosition(sprSettings.XPos + (sprSettings.Width - tempTXT4.TextSize.x) / 2, sprSettings.YPos + (sprSettings.Height - tempTXT4.TextSize.y) / 2);
-				tempTXT4.set_onClick(sprSettings.get_onClick());
-				_spritesManager.registerSprite(tempTXT4, false, true); 
+				com.torvevio.gameUtils.SpriteText txtSettings = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_settings"), Color.black, _theFont, FONT_SIZE);
+				txtSettings.SetPosition(sprSettings.XPos + (sprSettings.Width - txtSettings.TextSize.x) / 2, sprSettings.YPos + (sprSettings.Height - txtSettings.TextSize.y) / 2);
+				txtSettings.set_onClick(sprSettings.get_onClick());
+				_spritesManager.registerSprite(txtSettings, false, true); 
 
 	
 				sprEditor = _spritesTemplates.CreateSpriteByTemplateByID("buttonlarge");
@@ -105,16 +105,16 @@ public class StartMenuDialogPage:com.torvevio.gameUtils.DialogPage {
 				
 				sprEditor.set_onClick(new EditorClickEvent(this));
 
-				com.torvevio.gameUtils.SpriteText tempTXT5 = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_editor"), Color.black, _theFont, FONT_SIZE);
-				tempTXT5.SetPosition(sprEditor.XPos + (sprEditor.Width - tempTXT5.TextSize.x) / 2, sprEditor.YPos + (sprEditor.Height - tempTXT5.TextSize.y) / 2);
-				tempTXT5.set_onClick(sprEditor.get_onClick());
+				com.torvevio.gameUtils.SpriteText txtEditor = new com.torvevio.gameUtils.SpriteText(AndroidStringsReader.GetString("menu_editor"), Color.black, _theFont, FONT_SIZE);
+				txtEditor.SetPosition(sprEditor.XPos + (sprEditor.Width - txtEditor.TextSize.x) / 2, sprEditor.YPos + (sprEditor.Height - txtEditor.TextSize.y) / 2);
+				txtEditor.set_onClick(sprEditor.get_onClick());
 				
                 // The editor button and label are always created so onMouseOver can test them, but
                 // are only registered in editor mode.
                 if (MainConsts.EDITOR_MODE)
                 {
                     _spritesManager.registerSprite(sprEditor, false, true);
-                    _spritesManager.registerSprite(tempTXT5, false, true);
+                    _spritesManager.registerSprite(txtEditor, false, true);
                 }
 
 				_exitTexture = _spritesTemplates.CreateSpriteByTemplateByID("exitGame");
