@@ -35,10 +35,10 @@ namespace com.torvevio.TQ.engine
 
 	public static int BONUSBAR_BOTTOM_MARGIN = 10;
 
-	  public BonusBar( UnityEngine.Font mFont, InternalGameManager agm , SpritesManager sprMan , SpriteTemplatesHolder sprites , int screenWidth , int screenHeight )
+	  public BonusBar( UnityEngine.Font mFont, InternalGameManager agm , SpritesManager sprMan , SpriteTemplatesHolder templates , int screenWidth , int screenHeight )
 	  {
 		_gm = agm;
-		_spritesTemplates = sprites;
+		_spritesTemplates = templates;
 		_spritesManager = sprMan;
 
 		_barShift = 0;
@@ -444,16 +444,16 @@ namespace com.torvevio.TQ.engine
 	  /// </summary>
 	  public Field.FieldType onKeyClick(string key)
 	  {
-		Field.FieldType bt = getBonusTypeByShortcut( key );
+		Field.FieldType bonusType = getBonusTypeByShortcut( key );
 
-		  if( bt == Field.FieldType.Puste )
+		  if( bonusType == Field.FieldType.Puste )
 			  return Field.FieldType.Puste;
 
 		for( int a=0;a<_barsnum;a++ )
 		{
 		  int boxNum = a + _barShift;
 
-		  if( (boxNum < _bonuses.Count) && _bonuses[boxNum].type == bt )
+		  if( (boxNum < _bonuses.Count) && _bonuses[boxNum].type == bonusType )
 		  {
 		    // show selection effect
 			int delta = (int)(_spritesTemplates.ActualBitmapWidth * 0.05);
@@ -465,7 +465,7 @@ namespace com.torvevio.TQ.engine
 
 			// move bar to bring a selected item to the screen
 			RepositionBonuses();
-			return bt;
+			return bonusType;
 		  }
 		}
 

@@ -55,12 +55,12 @@ namespace com.torvevio.TQ.engine
 			{
 				// One tenth of the base score, rounded, but at least 1; e.g. base 250 gives 25
 				// points per second.
-				int ss = (int)Math.Round(_baseScore / 10.0);
+				int points = (int)Math.Round(_baseScore / 10.0);
 
-				if( ss == 0 )
+				if( points == 0 )
 					return 1;
 
-				return ss;
+				return points;
 			}
 		}
 
@@ -70,11 +70,11 @@ namespace com.torvevio.TQ.engine
 			{
 				// One twentieth of the base score, rounded, at least 1; e.g. base 250 gives 13
 				// (12.5 rounds to even, 12) — Math.Round uses banker's rounding, so 12.
-				int ss = (int)Math.Round((double)(_baseScore / 20f));
+				int points = (int)Math.Round((double)(_baseScore / 20f));
 
-				if( ss == 0)
+				if( points == 0)
 					return 1;
-				return ss ;
+				return points ;
 			}
 		}
 

@@ -260,25 +260,25 @@ namespace com.torvevio.TQ.engine
 		/// </summary>
 		public virtual void LoadRoom(SpritesManager sprMan, SpriteTemplatesHolder holder, string content, string roomName)
 		{
-			string[] t = content.Split(new char[] { ' ', '\n', '\r', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-			int cols = int.Parse(t[0], CultureInfo.InvariantCulture);
-			int rows = int.Parse(t[1], CultureInfo.InvariantCulture);
-			int robotRow = int.Parse(t[2], CultureInfo.InvariantCulture);
-			int robotCol = int.Parse(t[3], CultureInfo.InvariantCulture);
+			string[] tokens = content.Split(new char[] { ' ', '\n', '\r', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			int cols = int.Parse(tokens[0], CultureInfo.InvariantCulture);
+			int rows = int.Parse(tokens[1], CultureInfo.InvariantCulture);
+			int robotRow = int.Parse(tokens[2], CultureInfo.InvariantCulture);
+			int robotCol = int.Parse(tokens[3], CultureInfo.InvariantCulture);
 			int[] counters = new int[_counters.Length];
 			int at = 4;
 			for (int i = 0; i < counters.Length; i++)
-				counters[i] = int.Parse(t[at++], CultureInfo.InvariantCulture);
+				counters[i] = int.Parse(tokens[at++], CultureInfo.InvariantCulture);
 
 			Room room = new Room(holder, rows, cols);
 			for (int r = 0; r < rows; r++)
 			{
 				for (int c = 0; c < cols; c++)
 				{
-					Field.FieldType ft = _fieldByValue[int.Parse(t[at++], CultureInfo.InvariantCulture)];
-					sbyte anim = sbyte.Parse(t[at++], CultureInfo.InvariantCulture);
-					Field.FieldGroundType gt = _groundByValue[int.Parse(t[at++], CultureInfo.InvariantCulture)];
-					sbyte groundAnim = sbyte.Parse(t[at++], CultureInfo.InvariantCulture);
+					Field.FieldType ft = _fieldByValue[int.Parse(tokens[at++], CultureInfo.InvariantCulture)];
+					sbyte anim = sbyte.Parse(tokens[at++], CultureInfo.InvariantCulture);
+					Field.FieldGroundType gt = _groundByValue[int.Parse(tokens[at++], CultureInfo.InvariantCulture)];
+					sbyte groundAnim = sbyte.Parse(tokens[at++], CultureInfo.InvariantCulture);
 					room.InsertField(sprMan, _fieldDefs[ft], _groundDefs[gt], r, c, ft, anim, gt, groundAnim);
 				}
 			}

@@ -544,12 +544,12 @@ namespace com.torvevio.TQ.engine
 		/// the ground turns into Woda. With 4 frames and a start at frame 0, the third advance
 		/// sinks it.
 		/// </summary>
-		private void moveOnKladka(Field newField)
+		private void moveOnKladka(Field kladkaField)
 		{
-			newField.GroundSprite.ForceAnimationFrame(newField.GroundSprite.CurrFrame + 1);
-			if (newField.GroundSprite.CurrFrame == (newField.GroundSprite.Template.FramesNum - 1))
+			kladkaField.GroundSprite.ForceAnimationFrame(kladkaField.GroundSprite.CurrFrame + 1);
+			if (kladkaField.GroundSprite.CurrFrame == (kladkaField.GroundSprite.Template.FramesNum - 1))
 			{
-				_gameState.TransformGround(_spritesManager, newField, Field.FieldGroundType.Woda);
+				_gameState.TransformGround(_spritesManager, kladkaField, Field.FieldGroundType.Woda);
 				PlayerStats.getObj().ChangeAchievement("achievement_burzyciel_mostow", 1u);
 			}
 		}
@@ -930,9 +930,9 @@ namespace com.torvevio.TQ.engine
 			_gameState.Steps = _gameState.Steps + 1;
 		}
 
-		private void LogGameState(string cnt)
+		private void LogGameState(string content)
 		{
-			MainConsts.DebugLog("SaveState: " + cnt);
+			MainConsts.DebugLog("SaveState: " + content);
 		}
 
 		private void AddPoints(int pts)

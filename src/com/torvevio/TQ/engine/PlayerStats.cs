@@ -37,18 +37,18 @@ namespace com.torvevio.TQ.engine
 				{
 	               	// The room's "file" attribute is the key for both dictionaries and the saved
 	               	// "OpenRooms_" and "BestScores_" entries; a room node without it throws here.
-	               	string rn = LevelManager.getInstance ().GetRoomNode (lvl, room_index).Attributes ["file"].Value;
+	               	string roomFile = LevelManager.getInstance ().GetRoomNode (lvl, room_index).Attributes ["file"].Value;
 					
 					// Only rooms with a saved entry are added, so unsaved rooms stay absent and
 					// getRoomOpen reports -1 for them.
-					if (SaveManager.getInstance ().containsKey ("OpenRooms_" + rn))
+					if (SaveManager.getInstance ().containsKey ("OpenRooms_" + roomFile))
 	               	{
-	               		_openRooms [rn] = SaveManager.getInstance ().getIntKey ("OpenRooms_" + rn);
+	               		_openRooms [roomFile] = SaveManager.getInstance ().getIntKey ("OpenRooms_" + roomFile);
 	               	}
 	               	
-	               	if (SaveManager.getInstance ().containsKey ("BestScores_" + rn))
+	               	if (SaveManager.getInstance ().containsKey ("BestScores_" + roomFile))
 	               	{
-	               		_bestScores [rn] = SaveManager.getInstance ().getIntKey ("BestScores_" + rn);
+	               		_bestScores [roomFile] = SaveManager.getInstance ().getIntKey ("BestScores_" + roomFile);
 	               	}
 				}
 			}
@@ -192,13 +192,13 @@ namespace com.torvevio.TQ.engine
 			{		
 				// The counter lives only in SaveManager under "ach_" plus the name, so the value
 				// survives restarts without a field here.
-				uint v = (uint)SaveManager.getInstance().getIntKey ("ach_" + ach_name);
+				uint oldVal = (uint)SaveManager.getInstance().getIntKey ("ach_" + ach_name);
 				// uint addition wraps on overflow, and the cast back to int for saving turns
 				// values above int.MaxValue negative.
-				uint j = v + incr;
+				uint newVal = oldVal + incr;
 				
 				// zapisanie nowej wartości do save managera w celu persystencji
-				SaveManager.getInstance().setIntKey ("ach_" + ach_name, (int)j);
+				SaveManager.getInstance().setIntKey ("ach_" + ach_name, (int)newVal);
 				
 				// The counter is still saved in the free edition; only the Steam reporting is
 				// skipped.
@@ -206,14 +206,14 @@ namespace com.torvevio.TQ.engine
 				{
 					// Once the limit is reached, every further increment sends the unlock again,
 					// because the check is >= and nothing records that it was sent.
-					if (LimitReached(ach_name, j))
+					if (LimitReached(ach_name, newVal))
 					{
 						SendAchievementToSteam(ach_name);
 					}
-					else if (j > 1 && j % (getAchievementIndicationStep(ach_name)) == 0)
+					else if (newVal > 1 && newVal % (getAchievementIndicationStep(ach_name)) == 0)
 					{
 						// wysłanie informacji o postępie ach. do steama
-						IndicateAchievementProgress(ach_name, j, getAchievementLimit(ach_name));
+						IndicateAchievementProgress(ach_name, newVal, getAchievementLimit(ach_name));
 					}
 				}
 			}

@@ -387,23 +387,23 @@ namespace com.torvevio.TQ.engine
 		{
 			_actualFieldWidth = (FIELD_WIDTH*_scale/100);
 			_actualFieldHeight = FIELD_HEIGHT*_scale/100;
-			int fieldWidthSer = (int)System.Math.Round(0.5*_actualFieldWidth);
+			int halfFieldWidth = (int)System.Math.Round(0.5*_actualFieldWidth);
 			int C = 0;
 			int r = 0;
 			int c = _cols-1;
 			int corner = _cols-1;
 			int diagonal = 0;
 			int iloscPol = _rows * _cols;
-			float qX = _onScreenBoardDeltaX + fieldWidthSer * c;
+			float qX = _onScreenBoardDeltaX + halfFieldWidth * c;
 			float qY = _onScreenBoardDeltaY;
-			int prevhpoint = _spritesHolder.Get2d3dMode() ? 2*_spritesHolder.ActualMovePoint*_scale/100 : 0;
+			int groundMove = _spritesHolder.Get2d3dMode() ? 2*_spritesHolder.ActualMovePoint*_scale/100 : 0;
 			bool newl = false;
 			for(; C<iloscPol; C++)
 			{
 				newl = false;
 				if(_fields[r][c] != null)
 				{
-					_fields[r][c].SetScreenPosition((int)(qX),(int)qY, prevhpoint);
+					_fields[r][c].SetScreenPosition((int)(qX),(int)qY, groundMove);
 					
 					_fields[r][c].SetDrawingScale(_scale);
 				}
@@ -430,7 +430,7 @@ namespace com.torvevio.TQ.engine
 					// A diagonal starting at (r, c) begins half a field width times (r + c) from
 					// the left. The top-right corner (0, cols-1) therefore sits (cols-1)/2 widths
 					// in.
-					qX = _onScreenBoardDeltaX + fieldWidthSer*c + fieldWidthSer*r;
+					qX = _onScreenBoardDeltaX + halfFieldWidth*c + halfFieldWidth*r;
 				}
 			}
 			
@@ -460,14 +460,14 @@ namespace com.torvevio.TQ.engine
 		{
 			_actualFieldWidth = (FIELD_WIDTH*_scale/100);
 			_actualFieldHeight = FIELD_HEIGHT*_scale/100;
-			int op = _spritesHolder.Get2d3dMode() ? 2*_spritesHolder.ActualMovePoint : 0;
+			int groundMove = _spritesHolder.Get2d3dMode() ? 2*_spritesHolder.ActualMovePoint : 0;
 			for(int c=_cols-1; c>=0; c--)
 			{
 				for(int r=0; r<_rows; r++)
 				{
 					if(_fields[r][c] != null)
 					{
-						_fields[r][c].SetScreenPosition((int)(_onScreenBoardDeltaX + r*_actualFieldWidth), (int)(_onScreenBoardDeltaY + (_cols-c)*_actualFieldHeight), op);
+						_fields[r][c].SetScreenPosition((int)(_onScreenBoardDeltaX + r*_actualFieldWidth), (int)(_onScreenBoardDeltaY + (_cols-c)*_actualFieldHeight), groundMove);
 						_fields[r][c].SetDrawingScale(_scale);
 					}
 				}

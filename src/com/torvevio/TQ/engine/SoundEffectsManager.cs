@@ -37,8 +37,8 @@ namespace com.torvevio.TQ.engine
 		public static string THEME3 = "theme03";
 		public static string THEME4 = "theme04";
 		
-		private Dictionary<string, AudioClip> _sndIDs;
-		private AudioClip[] _themeIDs;
+		private Dictionary<string, AudioClip> _soundClips;
+		private AudioClip[] _themeClips;
 		
 		
 		private AudioSource _themeSource;
@@ -61,34 +61,34 @@ namespace com.torvevio.TQ.engine
 
 
 			// Missing resources load as null and are still stored under their key.
-			_sndIDs = new Dictionary<string, AudioClip>();
-			_sndIDs[START01] = Resources.Load<AudioClip>("raw/" + START01);
-			_sndIDs[START01] = Resources.Load<AudioClip>("raw/" + START01);
-			_sndIDs[START02] = Resources.Load<AudioClip>("raw/" + START02);
-			_sndIDs[SUKCES] = Resources.Load<AudioClip>("raw/" + SUKCES);
-			_sndIDs[SUKCES2] = Resources.Load<AudioClip>("raw/" + SUKCES2);
-			_sndIDs[PORAZKA] = Resources.Load<AudioClip>("raw/" + PORAZKA);
-			_sndIDs[INNYBONUS] = Resources.Load<AudioClip>("raw/" + INNYBONUS);
-			_sndIDs[INNYBONUS2] = Resources.Load<AudioClip>("raw/" + INNYBONUS2);
-			_sndIDs[LASER] = Resources.Load<AudioClip>("raw/" + LASER);
-			_sndIDs[ZNISZCZONYKONTENER] = Resources.Load<AudioClip>("raw/" + ZNISZCZONYKONTENER);
-			_sndIDs[PRZESUWANIE] = Resources.Load<AudioClip>("raw/" + PRZESUWANIE);
-			_sndIDs[BONUSCZAS] = Resources.Load<AudioClip>("raw/" + BONUSCZAS);
-			_sndIDs[CHLUP] = Resources.Load<AudioClip>("raw/" + CHLUP);
-			_sndIDs[DRZWI] = Resources.Load<AudioClip>("raw/" + DRZWI);
-			_sndIDs[WYBUCH] = Resources.Load<AudioClip>("raw/" + WYBUCH);
-			_sndIDs[BONUSMONETA] = Resources.Load<AudioClip>("raw/" + BONUSMONETA);
-			_sndIDs[KROK01] = Resources.Load<AudioClip>("raw/" + KROK01);
-			_sndIDs[KROK02] = Resources.Load<AudioClip>("raw/" + KROK02);
-			_sndIDs[TELEPORT] = Resources.Load<AudioClip>("raw/" + TELEPORT);
-			_sndIDs[KLIKMENU] = Resources.Load<AudioClip>("raw/" + KLIKMENU);
-			_sndIDs[KONIECCZASU] = Resources.Load<AudioClip>("raw/" + KONIECCZASU);
+			_soundClips = new Dictionary<string, AudioClip>();
+			_soundClips[START01] = Resources.Load<AudioClip>("raw/" + START01);
+			_soundClips[START01] = Resources.Load<AudioClip>("raw/" + START01);
+			_soundClips[START02] = Resources.Load<AudioClip>("raw/" + START02);
+			_soundClips[SUKCES] = Resources.Load<AudioClip>("raw/" + SUKCES);
+			_soundClips[SUKCES2] = Resources.Load<AudioClip>("raw/" + SUKCES2);
+			_soundClips[PORAZKA] = Resources.Load<AudioClip>("raw/" + PORAZKA);
+			_soundClips[INNYBONUS] = Resources.Load<AudioClip>("raw/" + INNYBONUS);
+			_soundClips[INNYBONUS2] = Resources.Load<AudioClip>("raw/" + INNYBONUS2);
+			_soundClips[LASER] = Resources.Load<AudioClip>("raw/" + LASER);
+			_soundClips[ZNISZCZONYKONTENER] = Resources.Load<AudioClip>("raw/" + ZNISZCZONYKONTENER);
+			_soundClips[PRZESUWANIE] = Resources.Load<AudioClip>("raw/" + PRZESUWANIE);
+			_soundClips[BONUSCZAS] = Resources.Load<AudioClip>("raw/" + BONUSCZAS);
+			_soundClips[CHLUP] = Resources.Load<AudioClip>("raw/" + CHLUP);
+			_soundClips[DRZWI] = Resources.Load<AudioClip>("raw/" + DRZWI);
+			_soundClips[WYBUCH] = Resources.Load<AudioClip>("raw/" + WYBUCH);
+			_soundClips[BONUSMONETA] = Resources.Load<AudioClip>("raw/" + BONUSMONETA);
+			_soundClips[KROK01] = Resources.Load<AudioClip>("raw/" + KROK01);
+			_soundClips[KROK02] = Resources.Load<AudioClip>("raw/" + KROK02);
+			_soundClips[TELEPORT] = Resources.Load<AudioClip>("raw/" + TELEPORT);
+			_soundClips[KLIKMENU] = Resources.Load<AudioClip>("raw/" + KLIKMENU);
+			_soundClips[KONIECCZASU] = Resources.Load<AudioClip>("raw/" + KONIECCZASU);
 			
-			_themeIDs = new AudioClip[4];
-			_themeIDs[0] = Resources.Load<AudioClip>("raw/" + THEME1);
-			_themeIDs[1] = Resources.Load<AudioClip>("raw/" + THEME2);
-			_themeIDs[2] = Resources.Load<AudioClip>("raw/" + THEME3);
-			_themeIDs[3] = Resources.Load<AudioClip>("raw/" + THEME4);
+			_themeClips = new AudioClip[4];
+			_themeClips[0] = Resources.Load<AudioClip>("raw/" + THEME1);
+			_themeClips[1] = Resources.Load<AudioClip>("raw/" + THEME2);
+			_themeClips[2] = Resources.Load<AudioClip>("raw/" + THEME3);
+			_themeClips[3] = Resources.Load<AudioClip>("raw/" + THEME4);
 		}
 		
 		public static SoundEffectsManager getObj()
@@ -109,8 +109,8 @@ namespace com.torvevio.TQ.engine
 			for(int i=0; source.isPlaying && i<_effectSource.Length ; ++i) {
 				source = _effectSource[i];
 			}
-			if(_sndIDs.ContainsKey(resID)) {
-				source.clip = _sndIDs[resID];
+			if(_soundClips.ContainsKey(resID)) {
+				source.clip = _soundClips[resID];
 				source.Play();
 			}
 
@@ -119,7 +119,7 @@ namespace com.torvevio.TQ.engine
 		{
 			stopTheme();
 			// Picks one of the four themes uniformly; the int Range excludes its upper bound.
-			_themeSource.clip = _themeIDs[UnityEngine.Random.Range(0, _themeIDs.Length)];
+			_themeSource.clip = _themeClips[UnityEngine.Random.Range(0, _themeClips.Length)];
 			_themeSource.Play();
 			
 		}

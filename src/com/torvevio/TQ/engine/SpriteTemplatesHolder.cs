@@ -220,21 +220,21 @@ public class SpriteTemplatesHolder {
 	/// exist even if the screen check keeps that folder.
 	/// </summary>
 	private void Init3D() {
-		var clazz = new SpriteTemplate(_res, BASE_XHDPI + "grapodloga", 1);
-		_fieldGroundTypeSpriteTemplates3D[Field.FieldGroundType.Puste] = clazz;
-		BITMAP_WIDTH = clazz.Width;
-		BITMAP_HEIGHT = clazz.Height;
+		var floorTemplate = new SpriteTemplate(_res, BASE_XHDPI + "grapodloga", 1);
+		_fieldGroundTypeSpriteTemplates3D[Field.FieldGroundType.Puste] = floorTemplate;
+		BITMAP_WIDTH = floorTemplate.Width;
+		BITMAP_HEIGHT = floorTemplate.Height;
 		
 		// The screen height is cut into 8.5 units, and the truncated count picks the folder. For
 		// example, 720 px gives 84, so mdpi is used. 1000 px gives 117, so hdpi is used. 1080 px
 		// gives 127, so xhdpi is kept.
 		float UNIT = 8.5f;
-		int height = (int)(UnityEngine.Screen.height / UNIT);
+		int heightUnits = (int)(UnityEngine.Screen.height / UNIT);
 		
-		if(height < 90) {
+		if(heightUnits < 90) {
 			basePath = BASE_MDPI;
 		}
-		else if(height < 122) {
+		else if(heightUnits < 122) {
 			basePath = BASE_HDPI;
 		}
 		
