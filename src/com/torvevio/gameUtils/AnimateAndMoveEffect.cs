@@ -14,8 +14,8 @@ namespace com.torvevio.gameUtils {
 		private bool _reordered;
 		private float _startX, _startY;
 
-		public AnimateAndMoveEffect(SpritesManager spritesManager, int index, Sprite sprite, object tag, EffectEvent theEvent, int startFrame, int endFrame, float x, float y, int speed)
-			: base(sprite, tag, theEvent, x, y, speed) {
+		public AnimateAndMoveEffect(SpritesManager spritesManager, int index, Sprite sprite, object tag, EffectEvent theEvent, int startFrame, int endFrame, float x, float y, int ticks)
+			: base(sprite, tag, theEvent, x, y, ticks) {
 			_spritesManager = spritesManager;
 			_index = index;
 			sprite.AnimationEnabled = false;
@@ -33,9 +33,9 @@ namespace com.torvevio.gameUtils {
 				return;
 			}
 			_arrived = move();
-			float done = System.Math.Abs(_targetX - _startX) + System.Math.Abs(_targetY - _startY);
+			float total = System.Math.Abs(_targetX - _startX) + System.Math.Abs(_targetY - _startY);
 			float left = System.Math.Abs(_targetX - _sprite.XPos) + System.Math.Abs(_targetY - _sprite.YPos);
-			if (!_reordered && _index >= 0 && left * 2 <= done) {
+			if (!_reordered && _index >= 0 && left * 2 <= total) {
 				_reordered = true;
 				_spritesManager.unregisterSprite(_sprite);
 				_spritesManager.registerSpriteAtIndex(_sprite, _index, false);

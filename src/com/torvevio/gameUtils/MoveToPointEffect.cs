@@ -8,10 +8,10 @@ namespace com.torvevio.gameUtils {
 		protected float _targetX, _targetY;
 		private int _ticksLeft;
 
-		public MoveToPointEffect(Sprite sprite, object tag, EffectEvent theEvent, float x, float y, int speed) : base(sprite, tag, theEvent) {
+		public MoveToPointEffect(Sprite sprite, object tag, EffectEvent theEvent, float x, float y, int ticks) : base(sprite, tag, theEvent) {
 			_targetX = x;
 			_targetY = y;
-			_ticksLeft = speed > 0 ? speed : 1;
+			_ticksLeft = ticks > 0 ? ticks : 1;
 		}
 
 		public override void physicsTick() {

@@ -147,9 +147,9 @@ namespace com.torvevio.gameUtils {
 		}
 		
 		
-		public virtual void rescale(int _scale) {
+		public virtual void rescale(int scale) {
 			// Takes a percentage, so 150 stores 1.5.
-			_stretchScale = _scale/100f;
+			_stretchScale = scale/100f;
 		}
 	}
 }

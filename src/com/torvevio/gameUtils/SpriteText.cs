@@ -13,7 +13,7 @@ namespace com.torvevio.gameUtils {
 
 		protected internal int _maxWidth;
 
-		protected internal List<string> _words;
+		protected internal List<string> _lines;
 
 		protected internal int _lineHeight;
 
@@ -24,14 +24,14 @@ namespace com.torvevio.gameUtils {
 		public SpriteText() : base(null) {
 			_text = string.Empty;
 			_maxWidth = 0;
-			_words = new List<string>();
+			_lines = new List<string>();
 			_textStyle = new GUIStyle();
 			_lineHeight = 0;
 		}
 
 		public SpriteText(string text, Color color, Font font, int size) : base(null) {
 			_text = text;
-			_words = new List<string>();
+			_lines = new List<string>();
 			_maxWidth = 0;
 			_textStyle = new GUIStyle();
 			setParams(color, font, size);
@@ -51,7 +51,7 @@ namespace com.torvevio.gameUtils {
 				// Line splitting runs only with a positive max width; otherwise the text is
 				// measured as one line.
 				if (_maxWidth > 0) {
-					refreshWords();
+					refreshLines();
 				}
 				refreshTextSizeParams();
 			}
@@ -75,8 +75,8 @@ namespace com.torvevio.gameUtils {
 				GUI.Label(new Rect(XPos, YPos, _textSize.x, _textSize.y), _text, _textStyle);
 			} else {
 				float currpos = YPos;
-				foreach (string word in _words) {
-					GUI.Label(new Rect(XPos, currpos, _textSize.x, _textSize.y), word, _textStyle);
+				foreach (string line in _lines) {
+					GUI.Label(new Rect(XPos, currpos, _textSize.x, _textSize.y), line, _textStyle);
 					currpos += _lineHeight;
 				}
 			}
@@ -97,27 +97,27 @@ namespace com.torvevio.gameUtils {
 			return false;
 		}
 
-		public virtual int WordsNumber {
+		public virtual int LinesNumber {
 			get {
 				if(_maxWidth==0) {
 					return 1;
 				}
-				return _words.Count;
+				return _lines.Count;
 			}
 		}
 
-		private void refreshWords() {
-			_words.Clear();
+		private void refreshLines() {
+			_lines.Clear();
 			// The measured size becomes the widest line by the sum of line heights.
 			if(_maxWidth > 0) {
-				string aWord = tryToWordBreak(_text);
+				string lastLine = tryToWordBreak(_text);
 				// The call adds every full line to the list itself and returns only the last part,
 				// which is appended here; null, when no space gave a fitting line, keeps the text whole.
-				_words.Add(aWord ?? _text);
+				_lines.Add(lastLine ?? _text);
 				_textSize.x = 0;
 				_textSize.y = 0;
-				for(int i=0; i<_words.Count; i++) {
-					Vector2 currSize = _textStyle.CalcSize(new GUIContent(_words[i]));
+				for(int i=0; i<_lines.Count; i++) {
+					Vector2 currSize = _textStyle.CalcSize(new GUIContent(_lines[i]));
 					if(currSize.x > _textSize.x)
 						_textSize.x = currSize.x;
 					_textSize.y +=  currSize.y;
@@ -149,18 +149,18 @@ namespace com.torvevio.gameUtils {
 				// An empty part means no space gave a fitting line, so null is returned and the
 				// caller keeps that text as one line.
 				if(!aSubstr.Equals(string.Empty)) {
-					_words.Add(aSubstr);
+					_lines.Add(aSubstr);
 					if(pos == -1) {
 						// With no space left, the part is the first word alone, too wide; the cut
 						// is placed at the space after it.
 						pos = aSubstr.Length;
 					}
 					wholeText = wholeText.Substring(pos+1);
-					string aResult2 = tryToWordBreak(wholeText);
-					if(aResult2==null) {
+					string rest = tryToWordBreak(wholeText);
+					if(rest==null) {
 						return wholeText;
 					}
-					return aResult2;
+					return rest;
 				}
 				return null;
 			}
@@ -174,7 +174,7 @@ namespace com.torvevio.gameUtils {
 		public virtual void set_MaxWidth(int mw) {
 			this._maxWidth = mw;
 			if(_maxWidth>0) {
-				refreshWords();
+				refreshLines();
 			}
 		}
 

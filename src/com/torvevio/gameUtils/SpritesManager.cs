@@ -302,13 +302,13 @@ namespace com.torvevio.gameUtils {
 		private void HandleLateRegisters() {
 			// Effects are registered before they are unregistered, so an effect queued for both
 			// ends up removed.
-			foreach (SpriteEffect aSprite in _effectsToLateRegister) {
-				GlobalSettings.GlobalLog("Handle stopped effects " + aSprite.GetType().FullName);
-				registerEffectInternal(aSprite);
+			foreach (SpriteEffect aEffect in _effectsToLateRegister) {
+				GlobalSettings.GlobalLog("Handle stopped effects " + aEffect.GetType().FullName);
+				registerEffectInternal(aEffect);
 			}
-			foreach (SpriteEffect aSprite in _effectsToLateUnregister) {
+			foreach (SpriteEffect aEffect in _effectsToLateUnregister) {
 				GlobalSettings.GlobalLog("Handle stopped sprites");
-				unregisterEffectInternal(aSprite);
+				unregisterEffectInternal(aEffect);
 			}
 			foreach (SpriteWithIndex wrapper in _spritesToLateRegister) {
 				RegisterSpriteInternal(wrapper.sprite, wrapper.index, wrapper.immutable);

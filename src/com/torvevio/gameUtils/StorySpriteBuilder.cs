@@ -195,10 +195,10 @@ namespace com.torvevio.gameUtils
                 }
                 _sprites.Add(sprite);
 
-                // For example, fontSize 20 and lineMargin 4 give a LineHeight of 24. A WordsNumber
+                // For example, fontSize 20 and lineMargin 4 give a LineHeight of 24. A LinesNumber
                 // of 3 then advances 72 + 12 = 84.
                 if (entry.get_type() == StoryEntry.StoryEntryType.Text)
-                    _currentYPos += ((SpriteText)sprite).WordsNumber * ((SpriteText)sprite).get_LineHeight() + (int)(0.5f * ((SpriteText)sprite).get_LineHeight());
+                    _currentYPos += ((SpriteText)sprite).LinesNumber * ((SpriteText)sprite).get_LineHeight() + (int)(0.5f * ((SpriteText)sprite).get_LineHeight());
                 else
                     _currentYPos += sprite.Height + _lineMargin;
                 entry.set_mainSprite(sprite);
