@@ -56,8 +56,7 @@ public class GUIManager: MonoBehaviour {
     mainStyle = new GUIStyle();
     mainStyle.font = mainFont;
     // Font size scales with the screen. For example, a 1080-pixel-high screen gives a size of 19.
-    int fontSize = Screen.height / 56;
-    mainStyle.fontSize = fontSize;
+    mainStyle.fontSize = Screen.height / 56;
     mainStyle.normal.textColor = Color.white;
     _linkClick = false;
     menuDisabled = false;

@@ -85,7 +85,7 @@ public class GameManager : MonoBehaviour
             // constructor takes it.
             _spritesMan = new SpritesManager();
 
-            SpriteTemplatesHolder sths = SpriteTemplatesHolder.getObj(null, this);
+            SpriteTemplatesHolder.getObj(null, this);
             _storyState = new StoryState();
 
             if (MainConsts.STEAM && SteamFacade.SteamIsInitialized)
@@ -485,15 +485,14 @@ public class GameManager : MonoBehaviour
             }
             for (int i = 0; i < numSubscribedItems; i++)
             {
-                ulong itemid = items[i];
-                LoadWorkshopItem(ugcLibrary, itemid);
+                LoadWorkshopItem(ugcLibrary, items[i]);
             }
         }
     }
 
     public void LoadWorkshopItem(IntPtr pSteamUGC, ulong workshopItemID)
     {
-        uint itemState = (uint)NativeEntrypoints.SteamAPI_ISteamUGC_GetItemState(pSteamUGC, workshopItemID);
+        uint itemState = NativeEntrypoints.SteamAPI_ISteamUGC_GetItemState(pSteamUGC, workshopItemID);
         // Steam state flags from: https://partner.steamgames.com/documentation/workshop
         // k_EItemStateSubscribed	1	Item is subscribed.
         // k_EItemStateLegacyItem	2	Item is a Legacy Workshop item (pre-Steam Cloud).

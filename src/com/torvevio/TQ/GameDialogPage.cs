@@ -82,7 +82,7 @@ public class GameDialogPage : DialogPage
 		string roomFile = SaveManager.getInstance().getStringKey("CurrentRoomFile");
 		int levelidx = SaveManager.getInstance().getIntKey("LevelIndex");
 		_frame = null;
-		LevelManager lm = LevelManager.getInstance();
+		LevelManager.getInstance();
 		_spritesTemplates = SpriteTemplatesHolder.getObj(null,_parent);
 		_spritesTemplates.Set2d3dMode(true);
 		loadBackground();

@@ -475,7 +475,6 @@ namespace com.torvevio.TQ
 			spr.set_LineHeight((int)(WINDOW_WIDTH*0.5));
 			SpriteText bonusesTxt = AddMsgSprite(curr, TEXT_LEFT, LINE_START + LINE_MOVE*5);
 			bonusesTxt.set_LineHeight((int)(WINDOW_WIDTH*0.5));
-            XmlNode node = LevelManager.getInstance().GetRoomNodeByFileName(EndGameStatus.Obj._roomFile, ((GameManager)_parent).getLevelIndex());
 		}
 
 		private void refreshTimeStepsMsg()
@@ -580,7 +579,7 @@ namespace com.torvevio.TQ
 					nextRoomBtn.Scale = (int) Math.Ceiling(nextRoomBtn.Scale*0.4f*Screen.width/nextRoomBtn.Width);
 					nextRoomBtn.SetPosition((int) (WINDOW_WIDTH*0.525), LINE_START + LINE_MOVE*11);
 					_spritesManager.registerSprite(nextRoomBtn, false, false);
-					SpritePathText textsprite = AddMsgSpriteInternal(string.Format(AndroidStringsReader.GetString("gameOverGoToNextRoom"), LevelManager.GetRoomName(nextRoom), neededExp), nextRoomBtn.XPos + (int) (nextRoomBtn.Width*0.12), nextRoomBtn.YPos + (int) (nextRoomBtn.Height*0.99), Color.black, -5, (int) (nextRoomBtn.Height*0.17));
+					AddMsgSpriteInternal(string.Format(AndroidStringsReader.GetString("gameOverGoToNextRoom"), LevelManager.GetRoomName(nextRoom), neededExp), nextRoomBtn.XPos + (int) (nextRoomBtn.Width*0.12), nextRoomBtn.YPos + (int) (nextRoomBtn.Height*0.99), Color.black, -5, (int) (nextRoomBtn.Height*0.17));
 					// The handler gets the cost and takes it when clicked.
 					nextRoomBtn.onClick = new NextRoomClickEvent(this, neededExp);
 				}

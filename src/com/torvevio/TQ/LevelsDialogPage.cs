@@ -312,7 +312,7 @@ namespace com.torvevio.TQ
 					lastTouch = -1;
 				}
 
-				if ((int)mevent == (int)MotionEvent.ACTION_MOVE && lastTouch != -1 && _frameSprites.Count > 10)
+				if (mevent == MotionEvent.ACTION_MOVE && lastTouch != -1 && _frameSprites.Count > 10)
 				{
 					int curTouch = x;
 					int sensitivity = GlobalSettings.MOUSE_SENSITIVITY_START;

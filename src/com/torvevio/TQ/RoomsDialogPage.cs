@@ -142,7 +142,7 @@ namespace com.torvevio.TQ
             // Unlock cost is ROOMCOST times the room's "mrb" attribute, rounded to an int. For
             // example, ROOMCOST 2.5 and mrb 3 give 7.5, which rounds to 8 (banker's rounding sends
             // .5 to the even integer). A missing or non-numeric "mrb" throws.
-            int roomcost = System.Convert.ToInt32(System.Math.Round(System.Convert.ToDouble(LevelManager.ROOMCOST) * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
+            int roomcost = System.Convert.ToInt32(System.Math.Round(LevelManager.ROOMCOST * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
             if (roomcost <= PlayerStats.getObj().PlayersEXP)
             {
                 return true;
@@ -602,7 +602,6 @@ namespace com.torvevio.TQ
                 _frameTitleTxtSprites.Add(txt);
                 
                 //create price and descr
-                txt = new SpriteText();
                 txt = AddSprite(getRoomText(roomNode), 0, 0, frameSpr.Width - 20);
                 txt.setParams(new Color(.35f, .35f, .35f), _theFont, (int)(frameSpr.Height * 0.07));
                 txt.set_MaxWidth((int)(frameSpr.Width * 0.8));
@@ -688,7 +687,7 @@ namespace com.torvevio.TQ
                     //file locked
                     if (!LevelManager.getInstance().isRoomExternal(roomNode))
                     {
-                        int roomcost = System.Convert.ToInt32(System.Math.Round(System.Convert.ToDouble(LevelManager.ROOMCOST) * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
+                        int roomcost = System.Convert.ToInt32(System.Math.Round(LevelManager.ROOMCOST * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
                         if (roomcost <= PlayerStats.getObj().PlayersEXP)
                         {
                             returnVal += string.Format(AndroidStringsReader.GetString("exp_open"), roomcost);
@@ -807,7 +806,7 @@ namespace com.torvevio.TQ
                     {
                         string roomFile = roomNode.Attributes["file"].Value;
                         //remove exp and open room
-                        int roomcost = System.Convert.ToInt32(System.Math.Round(System.Convert.ToDouble(LevelManager.ROOMCOST) * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
+                        int roomcost = System.Convert.ToInt32(System.Math.Round(LevelManager.ROOMCOST * System.Convert.ToInt32(roomNode.Attributes["mrb"].Value)));
                         // The cost is checked again right before spending, so experience is
                         // deducted only when it covers the full cost. The room is stored with
                         // state 0, which isRoomOpenToPlay accepts, and the page is rebuilt so the

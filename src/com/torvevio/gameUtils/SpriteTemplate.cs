@@ -110,7 +110,7 @@ namespace com.torvevio.gameUtils {
 				// Ignored when no texture is loaded or the count is not positive; e.g. a 400 wide
 				// texture with 4 frames gives a frame width of 100.
 				if(_theBmp!=null && value>0) {
-					_width = (int) (_theBmp.width/value);
+					_width = _theBmp.width/value;
 					_framesNum = value;
 				}
 			}

@@ -138,8 +138,7 @@ namespace com.torvevio.gameUtils {
 				string aSubstr = string.Empty;
 				while (mayNotFit && pos != -1) {
 					aSubstr = wholeText.Substring(0, pos);
-					Vector2 calcSize1 = _textStyle.CalcSize(new GUIContent(aSubstr));
-					int xs1 = ((int) Math.Round(calcSize1.x));
+					int xs1 = ((int) Math.Round(_textStyle.CalcSize(new GUIContent(aSubstr)).x));
 					mayNotFit = (xs1 > _maxWidth);
 					if (mayNotFit && pos!=-1)
 					{

@@ -263,7 +263,7 @@ namespace com.torvevio.gameUtils {
 				List<SpriteEffect> effToDel = new List<SpriteEffect>();
 				foreach (SpriteEffect eff in _registeredEffects) {
 					// Compares by reference, not by equality.
-					if ((object)eff.get_theEvent() == (object)aEffectEvent) {
+					if (eff.get_theEvent() == aEffectEvent) {
 						effToDel.Add(eff);
 					}
 				}

@@ -133,8 +133,7 @@ namespace com.torvevio.gameUtils
             {
                 if (entry.get_resSrc() != null)
                 {
-                    SpriteTemplate tmp = _holder.GetTemplateByNameID(entry.get_resSrc(), entry.get_frames());
-                    sprite = new Sprite(tmp);
+                    sprite = new Sprite(_holder.GetTemplateByNameID(entry.get_resSrc(), entry.get_frames()));
                     sprite.AnimationEnabled = entry.get_autoAnim();
                     sprite.Scale = entry.get_scale();
                     if (sprite.Width > _innerWindowWidth)

@@ -78,11 +78,7 @@ namespace com.torvevio.TQ.engine {
 		/// </summary>
 		public static int getResIDForBmpID(int bmpID, int optForSize) {
 			//resolution for given sprite
-			int tmpID = 0;
-			
-			
-		
-			return tmpID;
+			return 0;
 		}
 		
 		/// <summary>

@@ -83,7 +83,7 @@ namespace com.torvevio.TQ.engine
 		_singleBarHeight = (int)(barSp.Height * ratio);
 
 		_barsnum = 0;
-		int freeWidth = (int)(screenWidth - _barLeftSprite.Width - _barRightSprite.Width);
+		int freeWidth = screenWidth - _barLeftSprite.Width - _barRightSprite.Width;
 
 		// This test compares against the unscaled template width while the slot count uses the
 		// scaled width, so at a scale below 100 the count can still come out as zero; the

@@ -308,7 +308,6 @@ namespace com.torvevio.TQ.engine
 		{
 			int new2Row = newRow + deltaRow;
 			int new2Col = newCol + deltaCol;
-			bool rs = false;
 
 			if ((new2Row >= 0 && new2Row < Room.RowsNum) && (new2Col >= 0 && new2Col < Room.ColsNum))
 			{
@@ -356,7 +355,7 @@ namespace com.torvevio.TQ.engine
 				}
 			}
 
-			return rs;
+			return false;
 		}
 
 		private bool HandleMoveToEmptyField(Field oldField, Field newField, Field new2Field, int newRow, int newCol)

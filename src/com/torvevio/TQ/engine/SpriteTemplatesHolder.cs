@@ -425,9 +425,6 @@ public class SpriteTemplatesHolder {
 	/// </summary>
 	public virtual SpriteTemplate GetTemplateField(Field.FieldType type) {
 		if(_mode3D) {
-			if(type == Field.FieldType.Wybuch || type == Field.FieldType.SrodekWybuchu) {
-				var spr = _fieldTypeSpriteTemplates3D[type];
-			}
 			return _fieldTypeSpriteTemplates3D[type];
 		} else {
 			return _fieldTypeSpriteTemplates2D[type];
