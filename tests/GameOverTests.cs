@@ -166,8 +166,8 @@ public class GameOverTests : PlayedRoom
     [Fact]
     public void FinishingEveryRoomOfTheFinalLevelAwardsItsAchievements()
     {
-        PlayerStats.getObj().setRoomOpen("room04", 1);
-        PlayerStats.getObj().setRoomOpen("room05", 1);
+        PlayerStats.getObj().setRoomOpen("room04", EndGameStatus.BRONZE);
+        PlayerStats.getObj().setRoomOpen("room05", EndGameStatus.BRONZE);
         Enter("Laboratory", "The last shift", "room06");
         Walk("wwdwddwwwww");
         Do("wait 200");

@@ -346,7 +346,7 @@ namespace com.torvevio.TQ
 
 		public override void unloadGraphics()
 		{
-			LargeBitmapManager.Instance.weakUnloadBitmap(10003);
+			LargeBitmapManager.Instance.weakUnloadBitmap(BitmapDictionary.BMP_BACKGROUND4);
 			_spritesManager.unregisterAllSprites();
 		}
 
