@@ -119,10 +119,10 @@ namespace com.torvevio.gameUtils {
 			}
 		}
 
-		public virtual void onDraw(GUIManager GUI, int screenWidth, int screenHeight) {
+		public virtual void onDraw(GUIManager gui, int screenWidth, int screenHeight) {
 			lock (this) {
 				foreach (Sprite aSprite in _registeredSprites) {
-					aSprite.Draw(GUI, screenWidth, screenHeight);
+					aSprite.Draw(gui, screenWidth, screenHeight);
 				}
 			}
 		}

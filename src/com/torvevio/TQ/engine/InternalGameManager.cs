@@ -50,7 +50,7 @@ namespace com.torvevio.TQ.engine
 		private string _roomName;
 		private bool _afterBoardMovement;
 
-		public long _nextMoveDelay;
+		public long _nextMoveTime;
 
 		public InternalGameManager(SpritesManager sprMan, SpriteTemplatesHolder aSprites, string roomFile, string roomName, bool isExternal, bool isWorkshop = false)
 		{
@@ -99,7 +99,7 @@ namespace com.torvevio.TQ.engine
 	
 				_lastActionTime = DateTimeHelperClass.CurrentUnixTimeMillis();
 
-				_nextMoveDelay = 0;
+				_nextMoveTime = 0;
 
 				createEffectEvents();
 			}
@@ -136,7 +136,7 @@ namespace com.torvevio.TQ.engine
 		/// </summary>
 		private void setNextMoveDelay()
 		{
-			_nextMoveDelay = DateTimeHelperClass.CurrentUnixTimeMillis() + 250;
+			_nextMoveTime = DateTimeHelperClass.CurrentUnixTimeMillis() + 250;
 		}
 
 		private bool _sthDone = false;
@@ -158,7 +158,7 @@ namespace com.torvevio.TQ.engine
 			// for a refused move.
 			if ((newRow >= 0 && newRow < Room.RowsNum) && (newCol >= 0 && newCol < Room.ColsNum) && _currentStatus == gameStatus.Playing 
 			    && !_robotIsAnimated && !_playingFinishAnimation 
-			    && DateTimeHelperClass.CurrentUnixTimeMillis() > _nextMoveDelay)
+			    && DateTimeHelperClass.CurrentUnixTimeMillis() > _nextMoveTime)
 			{
 				_afterBoardMovement = false;
 				Field oldField = Room.getField(_gameState.PlayersRow, _gameState.PlayersCol);
